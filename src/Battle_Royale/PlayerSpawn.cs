@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+	public class PlayerSpawn : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    public class UIIndicators : BaseUI
+    {
+        
+    }
+}

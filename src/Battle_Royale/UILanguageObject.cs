@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Battle_Royale
+{
+    public class UILanguageObject : MonoBehaviour
+    {
+        [SerializeField] GameObject active;
+        [SerializeField] SystemLanguage langCode;
+
+        private ButtonAdvanced btn;
+        private void Awake()
+        {
+            btn = GetComponent<ButtonAdvanced>();
+            btn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(); };
+        }
+
+        public void SwitchLanguage()
+        {
+            Boot.Localization.InitLang(langCode);
+        }
+    }
+}

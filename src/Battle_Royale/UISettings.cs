@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    public class UISettings : UIPause
+    {
+        [SerializeField] private ButtonAdvanced btnEn;
+        [SerializeField] private ButtonAdvanced btnRu;
+        [SerializeField] private ButtonAdvanced btnSp;
+        [SerializeField] private ButtonAdvanced btnSpLat;
+        [SerializeField] private ButtonAdvanced btnPt;
+        [SerializeField] private ButtonAdvanced btnPtBr;
+        [SerializeField] private ButtonAdvanced btnFr;
+        [SerializeField] private ButtonAdvanced btnDe;
+        [SerializeField] private ButtonAdvanced btnJa;
+        [SerializeField] private ButtonAdvanced btnKr;
+        [SerializeField] private ButtonAdvanced btnCn;
+        [SerializeField] private ButtonAdvanced btnCnt;
+
+        [SerializeField] private List<GameObject> active;
+
+        Localization localization;
+        protected override void OnSpawn()
+        {
+            base.OnSpawn();
+
+            localization = Boot.Localization;
+
+            btnEn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.English); };
+            btnRu.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Russian); };
+            btnSp.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.SpanishUA); };
+            btnSpLat.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.SpanishLAT); };
+            btnPt.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseEU); };
+            btnPtBr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseBR); };
+            btnFr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.French); };
+            btnDe.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.German); };
+            btnJa.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Japanese); };
+            btnKr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Korean); };
+            btnCn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.ChineseCN); };
+            btnCnt.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.ChineseTW); };
+        }
+
+
+        public override void OnInit()
+        {
+            sensitivityVar = Settings.Inst.Sensitivity;
+            controllerVar = Settings.Inst.Controller;
+            qualityVar = Settings.Inst.Quality;
+
+            sliderSens.value = sensitivityVar.Float;
+            sliderSens.onValueChanged.AddListener((float val) => {
+
+                sensitivityVar.SetFloat(Mathf.Clamp01(val));
+
+            });
+            
+            btnNew.OnClick += (ButtonAdvanced ButtonAdvanced) => {
+                controllerVar.SetInt(1);
+                UpdateState();
+            };
+            btnClassic.OnClick += (ButtonAdvanced ButtonAdvanced) => {
+                controllerVar.SetInt(0);
+                UpdateState();
+            };
+
+            btnLQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            {
+                UpdateQuality(0);
+            };
+
+            btnMQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            {
+                UpdateQuality(1);
+            };
+
+            btnHQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            {
+                UpdateQuality(2);
+            };
+        }
+
+
+        public override void InitLocalization(string locLabelSensitivity, string locLabelController, string locLabelNew, string locLabelClassic, string locBtnQuitText, string locLabelLow, string locLabelMed, string locLabelHigh)
+        {
+            labelSensitivity.text = locLabelSensitivity;
+            labelController.text = locLabelController;
+
+            labelNew.text = locLabelNew;
+            labelClassic.text = locLabelClassic;
+
+            labelLow.text = locLabelLow;
+            labelMed.text = locLabelMed;
+            labelHigh.text = locLabelHigh;
+        }
+
+        public void SwitchLanguage(Localization.PseudoLanguage langCode)
+        {
+            localization.InitLang(langCode);
+        }
+
+        public void ActiveShow(int index)
+        {
+            for (int i = 0; i < active.Count; i++)
+            {
+                if (i == index)
+                {
+                    active[i].SetActive(true);
+                }
+                else
+                {
+                    active[i].SetActive(false);
+                }
+            }
+        }
+    }
+}

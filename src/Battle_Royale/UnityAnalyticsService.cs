@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine.Analytics;
+
+namespace Battle_Royale
+{
+    public class UnityAnalyticsService : BaseObj, IAnalyticsService
+    {
+        public void Event(string eventName)
+        {
+            Event(eventName, string.Empty);
+        }
+
+        public void Event(string eventName, string eventParam)
+        {
+            if (string.IsNullOrEmpty(eventParam))
+            {
+                Analytics.CustomEvent(eventName);
+            }
+            else
+            {
+                Analytics.CustomEvent(eventName, new Dictionary<string, object> { { "param", eventParam } });
+            }
+        }
+
+        public void Purchase(string currency, string revenue)
+        {
+        }
+
+        public void Flush()
+        {
+            Analytics.FlushEvents();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+/*
+ * Draws a fixed help label at the top-left of the screen on every OnGUI call, describing how this
+ * demo scene bakes prefab assets into a shared material for batching.
+ */
+using UnityEngine;
+
+public class MB_BatchPrepareObjectsForDynamicBatchingDescription : MonoBehaviour {
+    
+	public MB_BatchPrepareObjectsForDynamicBatchingDescription ()
+	{
+	}
+	
+	void OnGUI(){
+		GUILayout.Label("This scene is set up to create a combined material and meshes with adjusted UVs so \n objects can share a material and be batched by Unity's static/dynamic batching.\n This scene has added a BatchPrefabBaker component to a Mesh and Material Baker which \n  can bake many prefabs (each of which can have several renderers) in one click.\n The batching tool accepts prefab assets instead of scene objects. \n");
+	}
+}
