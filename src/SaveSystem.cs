@@ -93,7 +93,7 @@ internal class BinarySaverLoader : ISaverLoader
 				t = t.GetGenericTypeDefinition();
 			}
 			if (allowedAssembly != null && t.Assembly == allowedAssembly) return true;
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)) return true;
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(Guid)) return true;
 			return t.Namespace == "System.Collections.Generic" && t.Assembly == typeof(object).Assembly;
 		}
 	}

@@ -42,6 +42,7 @@ namespace Battle_Royale
 			public float heliSpeed = 20f;
 
 			public bool checkNewVersion = true;
+			public string versionServerUrl = "http://203.0.113.10/api/";
 
             public int minBots = 1;
             public int maxBots = 5;
@@ -364,7 +365,7 @@ namespace Battle_Royale
 			netGame = Create<NetGame> ();
 			game = Create<Game> ();
 
-			if (mainData.Profile.lang != SystemLanguage.Afrikaans) {
+			if (mainData.Profile.lang != Localization.PseudoLanguage.Unknown) {
 				localization.InitLang (mainData.Profile.lang);
 			} else {
 				localization.InitLang (Application.systemLanguage);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
-using Localization;
+using static Battle_Royale.Localization;
 
 namespace Battle_Royale
 {

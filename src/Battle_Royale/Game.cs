@@ -45,7 +45,7 @@ namespace Battle_Royale
 
 			netGame = Boot.NetGame;
 			analytics = Boot.Analytics;
-			http = new HttpConnection("http://203.0.113.10/api/");
+			http = new HttpConnection(Boot.Starter.versionServerUrl);
 		}
 
 		public void InitLocalization(

@@ -15,7 +15,6 @@ using Newtonsoft.Json.Converters;
 
 using UnityEngine;
 
-using JU;
 
 namespace Battle_Royale
 {

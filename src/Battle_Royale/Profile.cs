@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using Localization;
+using static Battle_Royale.Localization;
 
 namespace Battle_Royale
 {

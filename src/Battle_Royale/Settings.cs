@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Battle_Royale
 {
-    public class Settings
+    public partial class Settings
     {
         static Settings instance;
         List<SettingVar> vars = new List<SettingVar>();

@@ -4,9 +4,14 @@ namespace Battle_Royale
 {
     public enum SlotType
     {
-        Melee = 10,
-        Gun,
-        Rifle,
-        Grenade
+        Unknown = -1,
+        Melees,
+        Melee = Melees,
+        Pistols,
+        Shotguns,
+        Automatics,
+        Rifles,
+        Count,
+        MaxType = Count
     }
 }

@@ -39,7 +39,7 @@ namespace Battle_Royale
             Activate();
         }
 
-        public void ShowMessage(string caption, string msg, Action closeCallback)
+        public void ShowMessage(string caption, string msg, Action closeCallback = null)
         {
             title.text      = caption;
             message.text    = msg;

@@ -22,7 +22,7 @@ namespace Battle_Royale
             Deactivate();
         }
 
-        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback)
+        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback = null)
         {
             title.text = caption;
             priceText.text = price.ToString();

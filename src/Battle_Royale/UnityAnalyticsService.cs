@@ -14,11 +14,11 @@ namespace Battle_Royale
         {
             if (string.IsNullOrEmpty(eventParam))
             {
-                Analytics.CustomEvent(eventName);
+                UnityEngine.Analytics.Analytics.CustomEvent(eventName);
             }
             else
             {
-                Analytics.CustomEvent(eventName, new Dictionary<string, object> { { "param", eventParam } });
+                UnityEngine.Analytics.Analytics.CustomEvent(eventName, new Dictionary<string, object> { { "param", eventParam } });
             }
         }
 
@@ -28,7 +28,7 @@ namespace Battle_Royale
 
         public void Flush()
         {
-            Analytics.FlushEvents();
+            UnityEngine.Analytics.Analytics.FlushEvents();
         }
     }
 }
