@@ -29,6 +29,7 @@ public static class Player
 	public static void Start ()
 	{
 		EngineLoop.Reset ();
+		PhotonNetwork.Reset ();
 		EngineLoop.LoadScene (Battle_Royale.Constants.StartSceneName);
 		EngineLoop.Frame ();
 	}
