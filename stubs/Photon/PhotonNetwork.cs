@@ -167,7 +167,7 @@ public static class PhotonNetwork
 		return views.TryGetValue (viewID, out v) ? v : null;
 	}
 
-	static void Post (Action action)
+	internal static void Post (Action action)
 	{
 		queue.Add (action);
 		if (!EngineLoop.FrameHooks.Contains (pump)) EngineLoop.FrameHooks.Add (pump);
@@ -178,7 +178,12 @@ public static class PhotonNetwork
 	{
 		var now = queue.ToArray ();
 		queue.Clear ();
-		foreach (var action in now) action ();
+		foreach (var action in now)
+			try {
+				action ();
+			} catch (Exception e) {
+				Debug.LogError (e.ToString ());
+			}
 	}
 
 	// PUN's callbacks reach every active MonoBehaviour that has a method of that name, private ones too.

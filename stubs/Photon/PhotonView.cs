@@ -34,10 +34,18 @@ public class PhotonView : MonoBehaviour
 		PhotonNetwork.Send ("OnOwnershipTransfered", (object) new object[] { this, PhotonNetwork.player, old });
 	}
 
-	// One client: every target but the others is this client, so the call runs here and now.
+	// One client: every target but the others is this client. All* run here and now; *ViaServer come
+	// back from the server on the next frame, and not to a view that is gone by then.
 	public void RPC (string methodName, PhotonTargets target, params object[] parameters)
 	{
 		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
+		int id = viewID;
+		if (target >= PhotonTargets.AllViaServer) PhotonNetwork.Post (() => { if (PhotonView.Find (id) == this) Run (methodName, parameters); });
+		else Run (methodName, parameters);
+	}
+
+	void Run (string methodName, object[] parameters)
+	{
 		bool found = false;
 		foreach (var mb in GetComponents<MonoBehaviour> ())
 			found |= PhotonNetwork.Call (mb, methodName, parameters, true);

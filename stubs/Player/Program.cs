@@ -1,12 +1,14 @@
 // Stand-in for Unity's player executable: loads the Start scene, runs frames on the simulated
 // clock and takes the host's commands (wait, click, press, release, drag, type, hold, key, screen,
-// where, quit) from standard input, one a line.
+// where, demo, quit) from standard input, one a line.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Battle_Royale;
 
@@ -28,6 +30,11 @@ public static class Player
 	/// <summary>Loads the Start scene as Unity's player does and runs its first frame.</summary>
 	public static void Start ()
 	{
+		// As a new process: the game's static fields (Settings.Inst, the store controller...) start unset.
+		foreach (var t in typeof (Boot).Assembly.GetTypes ())
+			foreach (var f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters)
+					f.SetValue (null, null);
 		EngineLoop.Reset ();
 		PhotonNetwork.Reset ();
 		EngineLoop.LoadScene (Battle_Royale.Constants.StartSceneName);
@@ -81,9 +88,45 @@ public static class Player
 				return "no object " + a [1] + "\n";
 			var p = g.transform.position;
 			return string.Format (CultureInfo.InvariantCulture, "{0}: ({1:0.##}, {2:0.##}, {3:0.##}) {4}\n", a [1], p.x, p.y, p.z, g.activeInHierarchy ? "active" : "inactive");
+		case "demo":
+			return Demo ();
 		default:
 			return "unknown command " + a [0] + "\n";
 		}
+	}
+
+	// Scripts that no scene of the game holds, started as a host would: the Demo scene (LowPolyRocks, MB examples,
+	// an Animator with IdleRandomAnimation) loaded additively, TestPools and the language buttons made under the
+	// running Boot from their prefabs; prints what they change.
+	static string Demo ()
+	{
+		var sb = new StringBuilder ();
+		SceneManager.LoadScene ("Demo", LoadSceneMode.Additive);
+		EngineLoop.Run (1f);
+		foreach (var n in new[] { "Camera", "Clouds", "Mover" })
+			sb.Append (Execute ("where Demo/" + n));
+		sb.AppendFormat (CultureInfo.InvariantCulture, "Demo/Sun: rotation {0}\nDemo/Fire: light intensity {1:0.##}\nDemo/Idle: idle after each entry",
+			Find ("Demo/Sun").transform.eulerAngles, Find ("Demo/Fire").GetComponent<Light> ().intensity);
+		var anim = Find ("Demo/Idle").GetComponent<Animator> ();
+		for (int i = 0; i < 6; i++) {
+			anim.SetTrigger ("Idle");
+			sb.Append (' ').Append (anim.GetInteger ("idle"));
+		}
+		var pools = Boot.Create<TestPools> ().transform;
+		foreach (char k in "TUIO") {
+			Execute ("key " + k);
+			sb.Append ("\nkey ").Append (k).Append (": Boot/TestPools holds");
+			for (int i = 0; i < pools.childCount; i++)
+				sb.Append (' ').Append (pools.GetChild (i).name);
+		}
+		var ui = Boot.UIRoot.transform;
+		Boot.Create<UILanguage> (ui);
+		UnityEngine.Object.Instantiate (Resources.Load<GameObject> ("UILanguageObject"), ui, false).name = "UILanguageObject";
+		foreach (var b in new[] { "UILanguageObject", "UILanguage/btnEn", "UILanguage/btnRu", "UILanguage/btnEn" }) {
+			sb.Append ("\nclick ").Append (b).Append (Execute ("click Boot/UIRoot/" + b)).Append (": language ").Append (Boot.Data.Profile.lang)
+				.Append (", Play label ").Append (Find ("Boot/UIRoot/UIMain/btnPlay/btnPlayText").GetComponent<Text> ().text);
+		}
+		return sb.Append ('\n').ToString ();
 	}
 
 	static float Num (string s)
@@ -150,7 +193,7 @@ public static class Player
 		return "";
 	}
 
-	/// <summary>The visible UI: active Texts, InputFields, Image fills and active buttons.</summary>
+	/// <summary>The visible UI: active Texts, InputFields, Image fills, sliders and active buttons.</summary>
 	public static string Screen ()
 	{
 		var sb = new StringBuilder ();
@@ -172,6 +215,8 @@ public static class Player
 				sb.Append (path).Append (" [input]: ").Append (((InputField)c).text).Append ('\n');
 			else if (c is Image && ((Image)c).fillAmount < 1f)
 				sb.Append (path).Append (string.Format (CultureInfo.InvariantCulture, " [fill]: {0:0.##}\n", ((Image)c).fillAmount));
+			else if (c is Slider)
+				sb.Append (path).Append (string.Format (CultureInfo.InvariantCulture, " [slider]: {0:0.##}\n", ((Slider)c).value));
 			else if (c is ButtonAdvanced)
 				sb.Append (path).Append (" [button]\n");
 		}

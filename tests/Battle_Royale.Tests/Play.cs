@@ -21,6 +21,7 @@ namespace Battle_Royale.Tests
 			string dir = Path.Combine (Path.GetTempPath (), "br-tests-" + Guid.NewGuid ().ToString ("N"));
 			Directory.CreateDirectory (dir);
 			Environment.SetEnvironmentVariable ("PERSISTENT_DATA_PATH", dir);
+			File.Delete (Constants.ProfileFilename);	// the game fixes the profile's path once per process
 		}
 
 		/// <summary>Serves the minimum version (null: no server) on the port the Start scene names.</summary>

@@ -17,7 +17,7 @@ namespace Battle_Royale.Tests
 			Assert.Contains (Menu + "btnShop [button]", screen);
 			Assert.Contains (Menu + "btnSettings [button]", screen);
 			Assert.Contains ("UIMenuMoney/textMoney: " + Boot.Data.Game.startProfile.money, screen);
-			Assert.DoesNotContain ("Exception", Play.Log);
+			Assert.DoesNotContain ("Error:", Play.Log);	// a first start warns that it has no profile file yet
 		}
 
 		[Fact]

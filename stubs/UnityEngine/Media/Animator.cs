@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): Animator parameters and the prefab's animation events.
+// Stand-in for Unity's engine (UnityEngine): Animator parameters, the prefab's animation events and state machine behaviours.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -14,9 +14,18 @@ namespace UnityEngine
 		public string call;
 	}
 
+	// A sub-state machine from the prefab, entered when `trigger` is set: its behaviours get OnStateMachineEnter.
+	[Serializable]
+	public class AnimatorStateMachine
+	{
+		public string trigger;
+		public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour> ();
+	}
+
 	public class Animator : Behaviour, IFrameTick
 	{
 		public List<AnimatorEvent> events = new List<AnimatorEvent> ();
+		public List<AnimatorStateMachine> stateMachines = new List<AnimatorStateMachine> ();
 		public bool applyRootMotion;
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object> ();
 		readonly List<(float left, string call)> pending = new List<(float, string)> ();
@@ -48,12 +57,16 @@ namespace UnityEngine
 		public void SetFloat (string name, float value) => SetFloat (StringToHash (name), value);
 		public void SetInteger (int id, int value) => parameters[id] = value;
 		public void SetInteger (string name, int value) => SetInteger (StringToHash (name), value);
+		public int GetInteger (string name) => parameters.TryGetValue (StringToHash (name), out object v) && v is int i ? i : 0;
 		public void SetTrigger (string name) => SetTrigger (StringToHash (name));
 		public void SetTrigger (int id)
 		{
 			parameters[id] = true;
 			foreach (var e in events)
 				if (StringToHash (e.trigger) == id) pending.Add ((e.after, e.call));
+			foreach (var m in stateMachines)
+				if (StringToHash (m.trigger) == id)
+					foreach (var b in m.behaviours) b.OnStateMachineEnter (this, id, default);
 		}
 
 		void IFrameTick.FrameTick ()

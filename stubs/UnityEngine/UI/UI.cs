@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI (UnityEngine.UI): Canvas, Text, Image, Toggle, Slider, InputField holding their state.
+// Stand-in for Unity's UI (UnityEngine.UI): Canvas, Text, Image, Toggle, Slider (dragged), InputField holding their state.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -46,7 +46,7 @@ namespace UnityEngine.UI
 		public void OnPointerClick(PointerEventData eventData) { isOn = !isOn; }
 	}
 
-	public class Slider : MonoBehaviour
+	public class Slider : MonoBehaviour, IDragHandler
 	{
 		public float minValue = 0f;
 		public float maxValue = 1f;
@@ -64,6 +64,13 @@ namespace UnityEngine.UI
 				m_Value = value;
 				onValueChanged.Invoke(value);
 			}
+		}
+
+		// A drag sets the value where the pointer is along the slider's width (its RectTransform).
+		public void OnDrag(PointerEventData eventData)
+		{
+			var r = ((RectTransform)transform).rect;
+			value = Mathf.Lerp(minValue, maxValue, (eventData.position.x - transform.position.x - r.x) / r.width);
 		}
 	}
 
