@@ -106,8 +106,9 @@ namespace Battle_Royale.Tests
 			Click ("UIMessageConfirmBuy/btnYes");
 			Money (500);
 			Assert.Equal ("Hunter", Boot.Data.Profile.skin);
+			Click ("UIMenuBack/btnBack");
 			Assert.True (Boot.Data.Profile.HasSkin ("Hunter") && Active (Lobby + "Hunter"));
-			Click ("UIShop/btnSkins", "UISkins/btnNext", "UISkins/btnBuySkin");
+			Click ("UIMain/btnShop", "UIShop/btnSkins", "UISkins/btnNext", "UISkins/btnBuySkin");
 			Assert.Contains ("UIMessageBox/message: You need 3000 to buy Ranger skin\n", Play.Screen);
 			Click ("UIMessageBox/btnClose", "UISkins/btnPrev", "UISkins/btnPrev", "UISkins/btnPrev");
 			Assert.Contains (Skins + "btnBuySkin/textPrice: 229 РУБ\n", Play.Screen);

@@ -99,6 +99,7 @@ namespace UnityEngine
 		{
 			Screen.width = width;
 			Screen.height = height;
+			Debug.Log ("Screen.SetResolution " + width + "x" + height);	// no window here: printed
 		}
 	}
 
