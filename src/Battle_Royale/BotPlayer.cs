@@ -244,7 +244,7 @@ namespace Battle_Royale
         }
         private void UpdateGoToNodeState()
         {
-            if (Utils.PlaneDistCloser(character.transform.position, _target.position, 1f))
+            if (Utils.PlaneDistCloser(character.transform.position, _target.position, _agent.stoppingDistance + 1f))
             {
                 SetState(BotState.GoToNode);
             }

@@ -172,7 +172,7 @@ namespace Battle_Royale
             }
             else
             {
-                var view = PhotonView.Find(charViewId);
+                var view = Utils.FindView(charViewId);
                 Character cc = view.GetComponent<Character>();
                 character = cc;
 
@@ -248,9 +248,9 @@ namespace Battle_Royale
         [PunRPC]
         public void RpcCarHit(int victimId, int damage, int attackerId)
         {
-            var viewVict = PhotonView.Find(victimId);
+            var viewVict = Utils.FindView(victimId);
             var victim = viewVict.GetComponent<ITarget>();
-            PhotonView viewAtt = PhotonView.Find(attackerId);
+            PhotonView viewAtt = Utils.FindView(attackerId);
             IAttacker attacker = null;
             if (attackerId >= 0)
             {

@@ -903,9 +903,9 @@ namespace Battle_Royale {
 
         [PunRPC]
         public void RpcHit(int victimId, int damage, int attackerId) {
-            var victimObject = PhotonView.Find (victimId);
+            var victimObject = Utils.FindView (victimId);
             var victimTarget = victimObject.GetComponent<ITarget>();
-            var attackerObject = PhotonView.Find (attackerId);
+            var attackerObject = Utils.FindView (attackerId);
             var attacker = attackerObject.GetComponent<IAttacker>();
             victimTarget.TakeDamage (attacker, damage);
         }

@@ -49,6 +49,9 @@ namespace Battle_Royale
 			return xDiff * xDiff + zDiff * zDiff;
 		}
 
+		// Character.ViewId adds botFakeViewIdOffset for bots; their PhotonView has the id without it.
+		public static PhotonView FindView(int viewId) { int o = Boot.Data.Game.botSystem.botFakeViewIdOffset; return PhotonView.Find(viewId >= o ? viewId - o : viewId); }
+
 		//find for collider owner 
 		public static ITarget FindTarget(int ignoreViewId, Collider collider)
 		{

@@ -11,8 +11,9 @@ namespace UnityEngine.AI
 
 		public Vector3 velocity { get; private set; }
 
-		// On the navmesh while enabled and standing over a collider.
-		public bool isOnNavMesh => enabled && Physics.Raycast (transform.position + Vector3.up, Vector3.down, out _, 100f, Physics.AllLayers);
+		// On the navmesh while enabled and standing over static ground (a solid collider without a rigidbody: a car roof is off it).
+		static readonly RaycastHit[] below = new RaycastHit[1];
+		public bool isOnNavMesh => enabled && Physics.RaycastNonAlloc (transform.position + Vector3.up, Vector3.down, below, 100f, Physics.AllLayers, QueryTriggerInteraction.Ignore) > 0 && below[0].collider.attachedRigidbody == null;
 
 		public bool SetDestination (Vector3 target)
 		{
@@ -28,7 +29,7 @@ namespace UnityEngine.AI
 			Vector3 d = destination - transform.position;
 			d.y = 0;
 			float dist = d.magnitude;
-			if (dist <= stoppingDistance || dist < 1e-3f) return;
+			if (dist <= stoppingDistance + 1e-3f) return;
 			Vector3 dir = d / dist;
 			transform.position += dir * Mathf.Min (speed * Time.deltaTime, dist - stoppingDistance);
 			transform.rotation = Quaternion.LookRotation (dir);

@@ -186,9 +186,9 @@ namespace UnityEngine
 					Vector3 n = Vector3.zero;
 					n[axis] = side;
 					if (p > 0) {
-						float share = da && db ? 0.5f : 1f;
+						float share = da && db ? b.rb.mass / (a.rb.mass + b.rb.mass) : 1f;	// two bodies part by their masses
 						if (da) Push (a, n * (p * share), n);
-						if (db) Push (b, -n * (p * share), -n);
+						if (db) Push (b, -n * (p * (da ? 1f - share : 1f)), -n);
 					}
 					if (!Has (contacts, a.c, b.c)) {
 						Send (a.c, a.rb, "OnCollisionEnter", new Collision { collider = b.c });

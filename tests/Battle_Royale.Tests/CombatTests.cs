@@ -1,0 +1,229 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Battle_Royale.Tests
+{
+	public class CombatTests
+	{
+		const string UI = "Boot/UIRoot/", Battle = UI + "UIBattle/", Eq = UI + "UIEquipment/", Me = "Boot/Character", Car = "Map_Battle/Cars/Car0";
+
+		static string Until (string text, float seconds)
+		{
+			for (; seconds > 0 && !Play.Screen.Contains (text); seconds--) Play.Do ("wait 1");
+			Has (text);
+			return Play.Screen;
+		}
+
+		static Vector3 Where (string path)
+		{
+			var m = Regex.Match (Play.Do ("where " + path), @"\((\S+), (\S+), (\S+)\) active");
+			Assert.True (m.Success, path + " is not active" + Play.Do ("where " + path) + Play.Screen + Play.Log.Substring (Math.Max (0, Play.Log.Length - 3000)));
+			Func<int, float> f = i => float.Parse (m.Groups[i].Value, CultureInfo.InvariantCulture);
+			return new Vector3 (f (1), f (2), f (3));
+		}
+
+		static void Has (string text, bool shown = true) => Assert.True (Play.Screen.Contains (text) == shown, text + "\n" + Play.Screen);
+
+		static bool Active (string path) => Play.Do ("where " + path).EndsWith (" active\n");
+
+		// The spawned (active) objects of a pool under Boot.
+		static Transform[] Live (string pool)
+		{
+			var p = EngineLoop.Find ("Boot/" + pool + "_Pool").transform;
+			return Enumerable.Range (0, p.childCount).Select (p.GetChild).Where (t => t.gameObject.activeSelf).ToArray ();
+		}
+
+		// Clicks through the menu, starts a match (with so many bots: they shoot) and drops over the middle of the zone.
+		static void Land (params string[] menu) => Land (0, menu);
+
+		static void Land (int bots, params string[] menu)
+		{
+			Play.Fresh ();
+			Boot.Starter.addBots = bots > 0;
+			Boot.Starter.minBots = Boot.Starter.maxBots = bots;
+			Play.Do (menu.Select (m => "click " + UI + m).ToArray ());
+			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
+			Until (Battle + "btnParachute [button]", 120);
+			Play.Do ("wait 25", "click " + Battle + "btnParachute");
+			Until (Battle + "btnJumpBig [button]", 60);
+			Play.Do ("wait 2");
+		}
+
+		// Turns the camera (and the character with it) by drags on the rotate area.
+		static void Aim (float yaw, float pitch)
+		{
+			for (int i = 0; i < 8; i++) {
+				float dx = (yaw - Boot.CamChar.Horizontal + 540) % 360 - 180, dy = pitch - Boot.CamChar.Vertical;
+				if (Mathf.Abs (dx) < 1.5f && Mathf.Abs (dy) < 1.5f) return;
+				Play.Do (string.Format (CultureInfo.InvariantCulture, "drag {0}UIRotate {1:0} {2:0}", UI, dx * 2f, dy * 2f));
+			}
+		}
+
+		static float Deg (float y, float x) => (float)(Math.Atan2 (y, x) * 180 / Math.PI);
+
+		// Walks there with W, turning toward it on the way.
+		static void WalkTo (float x, float z, float near = 0.5f)
+		{
+			for (float i = 0, last = 0; i < 80; i++) {
+				var d = new Vector3 (x, 0, z) - Where (Me);
+				d.y = 0;
+				if (d.magnitude < near) return;
+				if (Math.Abs (last - d.magnitude) < 0.1f) Play.Do ("hold D 0.7");	// stuck at a car: round it
+				last = d.magnitude;
+				Aim (Deg (d.x, d.z), Boot.CamChar.Vertical);
+				Play.Do (string.Format (CultureInfo.InvariantCulture, "hold W {0:0.00}", Mathf.Clamp (d.magnitude / 4, 0.1f, 3)), "wait 0.3");
+			}
+			Assert.Fail ("not reached " + x + ", " + z);
+		}
+
+		[Fact]
+		public void SlotsSwitchAfterTheSwitchTimeFireAndReloadCountTheClipAndZoomToggles ()
+		{
+			Land ();
+			const string knife = Eq + "playerSlots0/", pistol = Eq + "playerSlots1/";
+			Assert.True (Active (knife + "iconSelected"));
+			WalkTo (-20, 2.9f, 0.3f);	// beside a car: the knife's arc reaches it
+			Aim (180, Boot.CamChar.Vertical);
+			Play.Do ("hold LeftControl 1", "wait 1");
+			Has (UI + "UIIndicators/UICarInfo/imageHealth [fill]: 0.93\n");
+			Play.Do ("key Alpha2", "wait 0.1");
+			Assert.True (Active (knife + "iconSelected"));
+			Play.Do ("wait 0.5");
+			Assert.False (Active (knife + "iconSelected"));
+			Assert.True (Active (pistol + "iconSelected"));
+			Aim (0, -30);	// away from the car, at the ground ahead: misses leave impacts
+			Play.Do ("hold LeftControl 1");
+			int clip = int.Parse (Regex.Match (Play.Screen, @"playerSlots1/textSlot: (\d+)/24\n").Groups[1].Value);
+			Assert.InRange (clip, 6, 10);
+			Assert.NotEmpty (Live ("FX_Impact"));
+			Play.Do ("wait 0.5", "key R", "wait 2");
+			Has (pistol + "textSlot: 12/" + (12 + clip) + "\n");
+			Play.Do ("hold LeftControl 4", "wait 2");	// the emptied clip reloads by itself
+			Has (pistol + "textSlot: 12/" + clip + "\n");
+			Play.Do ("click " + knife.TrimEnd ('/'), "wait 1");
+			Assert.True (Active (knife + "iconSelected"));
+			float fov = Boot.CamMain.Cam.fieldOfView;
+			Play.Do ("click " + Battle + "btnZoom", "wait 1");
+			Assert.Equal (30f, Boot.CamMain.Cam.fieldOfView, 0);
+			Play.Do ("click " + Battle + "btnZoom", "wait 1");
+			Assert.Equal (fov, Boot.CamMain.Cam.fieldOfView, 0);
+		}
+
+		[Fact]
+		public void AimOnTheBotFiresByItselfLowersItsBarAndItsDeathDropsLootAndCountsTheKill ()
+		{
+			bool bar = false, won = false;
+			for (int match = 0; match < 3 && !won; match++) {	// the bot shoots back and may win a match
+				Land (1, "UIMain/btnShop", "UIShop/btnSlots", "slot/Slots3/BuyButton", "UIMessageConfirmBuy/btnYes", "UIMenuBack/btnBack", "UIMenuBack/btnBack");
+				Play.Do ("key Alpha2");
+				for (int i = 0; i < 400 && !(won = Play.Screen.Contains ("textVictims: 1\n")) && !Play.Screen.Contains ("UIDefeat/"); i++)
+					Fight (ref bar);
+			}
+			Has ("textVictims: 1\n");
+			Assert.True (bar);
+			Assert.NotEmpty (Live ("PlayerDrop"));
+			Has (UI + "UIVictory/container/textReward: " + (Boot.Data.Game.placeReward[0] + Boot.Data.Game.killReward) + "\n");	// the last one standing
+		}
+
+		// One step of a fight with the bot: first to the AK while the bot is away, then aimed at it: the auto-fire shoots.
+		static void Fight (ref bool bar)
+		{
+			if (!Active (Me)) { Play.Do ("wait 1"); return; }	// dead: the defeat screen follows
+			var me = Where (Me);
+			var bot = Boot.NetGame.Players.Select (p => p.Character).FirstOrDefault (c => c != null && c.IsBot && c.NotDead && c.Landed);
+			var d = bot == null ? Vector3.zero : bot.Pos - me;
+			float dist = new Vector2 (d.x, d.z).magnitude;
+			if (Play.Screen.Contains (Eq + "playerSlots3/textSlot: \n") && (bot == null || dist > 30)) {
+				d = new Vector3 (0, 0, 4) - me;	// to the AK while the bot is away: then its auto-fire wins
+				Aim (Deg (d.x, d.z), Boot.CamChar.Vertical);
+				Play.Do ("hold W 0.5");
+				return;
+			}
+			if (bot == null) { Play.Do ("wait 1"); return; }	// not landed yet
+			Aim (Deg (d.x, d.z), Deg (d.y - 3f, dist));	// from the camera's pivot, 4 above, at its chest
+			Play.Do (dist > 60 ? "hold W 0.5" : "wait 0.2");
+			bar = bar || Regex.IsMatch (Play.Screen, @"UIEnemy/imageHealth \[fill\]: 0\.");
+		}
+
+		[Fact]
+		public void PickupsFillEmptySlotsAndASwapDropsTheOldWeapon ()
+		{
+			Land ("UIMain/btnShop", "UIShop/btnSlots", "slot/Slots3/BuyButton", "UIMessageConfirmBuy/btnYes", "UIMenuBack/btnBack", "UIMenuBack/btnBack");
+			WalkTo (0, 4);	// the AK
+			Play.Do ("wait 3");
+			Has (Eq + "playerSlots3/textSlot: 30/30\n");
+			WalkTo (-30, -30);	// the M4, for the same slot
+			Has (Eq + "pickupSlots3 [button]");
+			Play.Do ("click " + Eq + "pickupSlots3", "wait 3");
+			Has (Eq + "playerSlots3/textSlot: 30/60\n");
+			Play.Do ("hold S 1", "wait 1", "hold W 1", "wait 1");	// back onto the dropped AK
+			Has (Eq + "pickupSlots3 [button]");
+		}
+
+		[Fact]
+		public void TheMedkitHealsToFullUsesOneAndCoolsDown ()
+		{
+			Land ();
+			WalkTo (4, 0);
+			Has ("textMedkits: 1\n");
+			WalkTo (-20, 2.9f, 0.3f);	// a car, to leave the zone and get hurt there
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "hold S 1.6", "click " + Battle + "btnGetOut", "wait 1");
+			Assert.False (Boot.Stager.IsInZone (Where (Me)));
+			Has ("UIPlayer/imageHealth [fill]: 0.5\n");
+			Play.Do ("click " + UI + "UIPlayer/btnMedkit");
+			Has ("UIPlayer/imageHealth [fill]", false);
+			Has ("textMedkits: 0\n");
+			Has ("UIPlayer/btnMedkit/textTimeCDMedkits: 10\n");
+			Has ("UIPlayer/btnMedkit [button]", false);
+		}
+
+		[Fact]
+		public void TheRadioDropsACrateByParachuteWhoseContentsArePickedUp ()
+		{
+			Land ();
+			var me = Where (Me);
+			Play.Do ("click " + Battle + "btnRadio", "wait 3");
+			Has ("btnRadio", false);
+			Assert.Equal (0, (int)Boot.Data.Profile.radios);
+			var crate = Live ("RadioDrop").Single ();
+			Assert.InRange (crate.position.y, 10, 60);
+			Assert.Equal (me.x, crate.position.x, 0);
+			Assert.True (crate.Find ("Parachute").gameObject.activeSelf);
+			Play.Do ("wait 10");
+			Assert.Equal (0, crate.position.y, 0);
+			Assert.False (crate.Find ("Parachute").gameObject.activeSelf);
+			Has ("textMedkits: 2\n");
+		}
+
+		[Fact]
+		public void ACarIsDrivenLeftAndEnteredAndExplodesOutsideTheZone ()
+		{
+			Land ();
+			WalkTo (-20, 2.9f, 0.3f);
+			Has (UI + "UIIndicators/UIGetIn/btnGetIn [button]");
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
+			Has (Battle + "btnGetOut [button]");
+			Assert.Equal (Boot.CamCar, Boot.CurrentCam);
+			Assert.False (Active (Me + "/CharSkin"));
+			var at = Where (Car);
+			Play.Do ("hold W 3", "hold S 1");
+			Assert.True (Vector3.Distance (at, Where (Car)) > 20);
+			Play.Do ("click " + Battle + "btnGetOut", "wait 0.5");
+			Assert.True (Active (Me + "/CharSkin"));
+			Assert.InRange (Vector3.Distance (Where (Car), Where (Me)), 1.5f, 4f);
+			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "wait 5");
+			Assert.False (Boot.Stager.IsInZone (Where (Car)));
+			Assert.Matches (@"UIPlayer/imageHealth \[fill\]: 0\.[0-8]", Play.Screen);	// the car's health
+			for (int i = 0; i < 30 && Active (Car); i++) Play.Do ("wait 1");
+			Assert.False (Active (Car));
+			Assert.NotEmpty (Live ("FX_Explosion"));
+			Assert.True (Active (Me + "/CharSkin"));
+			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
+		}
+	}
+}
