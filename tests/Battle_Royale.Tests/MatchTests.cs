@@ -10,10 +10,11 @@ namespace Battle_Royale.Tests
 	{
 		const string UI = "Boot/UIRoot/", Battle = UI + "UIBattle/", Me = "Boot/Character";
 
-		// Play, then Skip: the match starts at once.
-		static void Skip ()
+		// Play, then Skip: the match starts at once (without bots, which could kill the player first).
+		static void Skip (bool bots = true)
 		{
 			Play.Fresh ();
+			Boot.Starter.addBots = bots;
 			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
 		}
 
@@ -36,7 +37,7 @@ namespace Battle_Royale.Tests
 		// Drops over the middle of the map, inside the zone.
 		static void Land ()
 		{
-			Skip ();
+			Skip (false);
 			Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
 			Until (Battle + "btnJumpBig [button]", 60);
