@@ -11,24 +11,7 @@ namespace Battle_Royale.Tests
 	{
 		const string UI = "Boot/UIRoot/", Battle = UI + "UIBattle/", Eq = UI + "UIEquipment/", Me = "Boot/Character", Car = "Map_Battle/Cars/Car0";
 
-		static string Until (string text, float seconds)
-		{
-			for (; seconds > 0 && !Play.Screen.Contains (text); seconds--) Play.Do ("wait 1");
-			Has (text);
-			return Play.Screen;
-		}
-
-		static Vector3 Where (string path)
-		{
-			var m = Regex.Match (Play.Do ("where " + path), @"\((\S+), (\S+), (\S+)\) active");
-			Assert.True (m.Success, path + " is not active" + Play.Do ("where " + path) + Play.Screen + Play.Log.Substring (Math.Max (0, Play.Log.Length - 3000)));
-			Func<int, float> f = i => float.Parse (m.Groups[i].Value, CultureInfo.InvariantCulture);
-			return new Vector3 (f (1), f (2), f (3));
-		}
-
 		static void Has (string text, bool shown = true) => Assert.True (Play.Screen.Contains (text) == shown, text + "\n" + Play.Screen);
-
-		static bool Active (string path) => Play.Do ("where " + path).EndsWith (" active\n");
 
 		// The spawned (active) objects of a pool under Boot.
 		static Transform[] Live (string pool)
@@ -47,9 +30,9 @@ namespace Battle_Royale.Tests
 			Boot.Starter.minBots = Boot.Starter.maxBots = bots;
 			Play.Do (menu.Select (m => "click " + UI + m).ToArray ());
 			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
-			Until (Battle + "btnParachute [button]", 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
-			Until (Battle + "btnJumpBig [button]", 60);
+			Play.Until (Battle + "btnJumpBig [button]", 60);
 			Play.Do ("wait 2");
 		}
 
@@ -69,7 +52,7 @@ namespace Battle_Royale.Tests
 		static void WalkTo (float x, float z, float near = 0.5f)
 		{
 			for (float i = 0, last = 0; i < 80; i++) {
-				var d = new Vector3 (x, 0, z) - Where (Me);
+				var d = new Vector3 (x, 0, z) - Play.Where (Me);
 				d.y = 0;
 				if (d.magnitude < near) return;
 				if (Math.Abs (last - d.magnitude) < 0.1f) Play.Do ("hold D 0.7");	// stuck at a car: round it
@@ -85,16 +68,16 @@ namespace Battle_Royale.Tests
 		{
 			Land ();
 			const string knife = Eq + "playerSlots0/", pistol = Eq + "playerSlots1/";
-			Assert.True (Active (knife + "iconSelected"));
+			Assert.True (Play.Active (knife + "iconSelected"));
 			WalkTo (-20, 2.9f, 0.3f);	// beside a car: the knife's arc reaches it
 			Aim (180, Boot.CamChar.Vertical);
 			Play.Do ("hold LeftControl 1", "wait 1");
 			Has (UI + "UIIndicators/UICarInfo/imageHealth [fill]: 0.93\n");
 			Play.Do ("key Alpha2", "wait 0.1");
-			Assert.True (Active (knife + "iconSelected"));
+			Assert.True (Play.Active (knife + "iconSelected"));
 			Play.Do ("wait 0.5");
-			Assert.False (Active (knife + "iconSelected"));
-			Assert.True (Active (pistol + "iconSelected"));
+			Assert.False (Play.Active (knife + "iconSelected"));
+			Assert.True (Play.Active (pistol + "iconSelected"));
 			Aim (0, -30);	// away from the car, at the ground ahead: misses leave impacts
 			Play.Do ("hold LeftControl 1");
 			int clip = int.Parse (Regex.Match (Play.Screen, @"playerSlots1/textSlot: (\d+)/24\n").Groups[1].Value);
@@ -105,7 +88,7 @@ namespace Battle_Royale.Tests
 			Play.Do ("hold LeftControl 4", "wait 2");	// the emptied clip reloads by itself
 			Has (pistol + "textSlot: 12/" + clip + "\n");
 			Play.Do ("click " + knife.TrimEnd ('/'), "wait 1");
-			Assert.True (Active (knife + "iconSelected"));
+			Assert.True (Play.Active (knife + "iconSelected"));
 			float fov = Boot.CamMain.Cam.fieldOfView;
 			Play.Do ("click " + Battle + "btnZoom", "wait 1");
 			Assert.Equal (30f, Boot.CamMain.Cam.fieldOfView, 0);
@@ -132,8 +115,8 @@ namespace Battle_Royale.Tests
 		// One step of a fight with the bot: first to the AK while the bot is away, then aimed at it: the auto-fire shoots.
 		static void Fight (ref bool bar)
 		{
-			if (!Active (Me)) { Play.Do ("wait 1"); return; }	// dead: the defeat screen follows
-			var me = Where (Me);
+			if (!Play.Active (Me)) { Play.Do ("wait 1"); return; }	// dead: the defeat screen follows
+			var me = Play.Where (Me);
 			var bot = Boot.NetGame.Players.Select (p => p.Character).FirstOrDefault (c => c != null && c.IsBot && c.NotDead && c.Landed);
 			var d = bot == null ? Vector3.zero : bot.Pos - me;
 			float dist = new Vector2 (d.x, d.z).magnitude;
@@ -172,7 +155,7 @@ namespace Battle_Royale.Tests
 			Has ("textMedkits: 1\n");
 			WalkTo (-20, 2.9f, 0.3f);	// a car, to leave the zone and get hurt there
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "hold S 1.6", "click " + Battle + "btnGetOut", "wait 1");
-			Assert.False (Boot.Stager.IsInZone (Where (Me)));
+			Assert.False (Boot.Stager.IsInZone (Play.Where (Me)));
 			Has ("UIPlayer/imageHealth [fill]: 0.5\n");
 			Play.Do ("click " + UI + "UIPlayer/btnMedkit");
 			Has ("UIPlayer/imageHealth [fill]", false);
@@ -185,7 +168,7 @@ namespace Battle_Royale.Tests
 		public void TheRadioDropsACrateByParachuteWhoseContentsArePickedUp ()
 		{
 			Land ();
-			var me = Where (Me);
+			var me = Play.Where (Me);
 			Play.Do ("click " + Battle + "btnRadio", "wait 3");
 			Has ("btnRadio", false);
 			Assert.Equal (0, (int)Boot.Data.Profile.radios);
@@ -208,21 +191,21 @@ namespace Battle_Royale.Tests
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
 			Has (Battle + "btnGetOut [button]");
 			Assert.Equal (Boot.CamCar, Boot.CurrentCam);
-			Assert.False (Active (Me + "/CharSkin"));
-			var at = Where (Car);
+			Assert.False (Play.Active (Me + "/CharSkin"));
+			var at = Play.Where (Car);
 			Play.Do ("hold W 3", "hold S 1");
-			Assert.True (Vector3.Distance (at, Where (Car)) > 20);
+			Assert.True (Vector3.Distance (at, Play.Where (Car)) > 20);
 			Play.Do ("click " + Battle + "btnGetOut", "wait 0.5");
-			Assert.True (Active (Me + "/CharSkin"));
-			Assert.InRange (Vector3.Distance (Where (Car), Where (Me)), 1.5f, 4f);
+			Assert.True (Play.Active (Me + "/CharSkin"));
+			Assert.InRange (Vector3.Distance (Play.Where (Car), Play.Where (Me)), 1.5f, 4f);
 			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "wait 5");
-			Assert.False (Boot.Stager.IsInZone (Where (Car)));
+			Assert.False (Boot.Stager.IsInZone (Play.Where (Car)));
 			Assert.Matches (@"UIPlayer/imageHealth \[fill\]: 0\.[0-8]", Play.Screen);	// the car's health
-			for (int i = 0; i < 30 && Active (Car); i++) Play.Do ("wait 1");
-			Assert.False (Active (Car));
+			for (int i = 0; i < 30 && Play.Active (Car); i++) Play.Do ("wait 1");
+			Assert.False (Play.Active (Car));
 			Assert.NotEmpty (Live ("FX_Explosion"));
-			Assert.True (Active (Me + "/CharSkin"));
+			Assert.True (Play.Active (Me + "/CharSkin"));
 			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
 		}
 	}

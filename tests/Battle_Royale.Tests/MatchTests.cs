@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -18,29 +17,13 @@ namespace Battle_Royale.Tests
 			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
 		}
 
-		// Waits a second at a time, as a player does, until the screen shows the text.
-		static string Until (string text, float seconds)
-		{
-			for (; seconds > 0 && !Play.Screen.Contains (text); seconds--) Play.Do ("wait 1");
-			Assert.Contains (text, Play.Screen);
-			return Play.Screen;
-		}
-
-		static Vector3 Where (string path)
-		{
-			var m = Regex.Match (Play.Do ("where " + path), @"\((\S+), (\S+), (\S+)\) active");
-			Assert.True (m.Success, path + " is not active");
-			Func<int, float> f = i => float.Parse (m.Groups[i].Value, CultureInfo.InvariantCulture);
-			return new Vector3 (f (1), f (2), f (3));
-		}
-
 		// Drops over the middle of the map, inside the zone.
 		static void Land ()
 		{
 			Skip (false);
-			Until (Battle + "btnParachute [button]", 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
-			Until (Battle + "btnJumpBig [button]", 60);
+			Play.Until (Battle + "btnJumpBig [button]", 60);
 			Play.Do ("wait 2");
 		}
 
@@ -68,11 +51,11 @@ namespace Battle_Royale.Tests
 			Assert.Contains ("textTargets: 0", Play.Screen);
 			Play.Do ("wait 20");
 			Assert.DoesNotContain ("textTargets: 0", Play.Screen);
-			Until ("textMatch: MATCH STARTS IN 9", 60);
+			Play.Until ("textMatch: MATCH STARTS IN 9", 60);
 			Play.Do ("wait 11");
 			Assert.Contains ("textMatch: \n", Play.Screen);
-			Where ("Map_Battle/StageController/Zone");
-			Assert.Equal (150f, Where ("Boot/CameraHelicopter").y, 0);
+			Play.Where ("Map_Battle/StageController/Zone");
+			Assert.Equal (150f, Play.Where ("Boot/CameraHelicopter").y, 0);
 			Assert.Equal (Boot.CamHeli, Boot.CurrentCam);
 			Assert.All (Boot.NetGame.Players, p => Assert.True (p.Character.Boarded));
 			Assert.Contains (UI + "UIMatch/btnMap [button]", Play.Screen);
@@ -82,13 +65,13 @@ namespace Battle_Royale.Tests
 		public void TheParachuteButtonDropsThePlayerWhoLandsInBattle ()
 		{
 			Skip ();
-			Until (Battle + "btnParachute [button]", 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("click " + Battle + "btnParachute", "wait 3");
-			var fall = Where (Me);
+			var fall = Play.Where (Me);
 			Assert.True (fall.y > 50);
-			Where (Me + "/CharSkin/Skin_Soldier/SA_Parachute");
-			Until (Battle + "btnJumpBig [button]", 60);
-			Assert.Equal (0f, Where (Me).y, 0);
+			Play.Where (Me + "/CharSkin/Skin_Soldier/SA_Parachute");
+			Play.Until (Battle + "btnJumpBig [button]", 60);
+			Assert.Equal (0f, Play.Where (Me).y, 0);
 			Assert.Contains (UI + "UIEquipment/playerSlots1/textSlot: 12/24", Play.Screen);
 			Assert.EndsWith ("inactive\n", Play.Do ("wait 1", "where " + Me + "/CharSkin/Skin_Soldier/SA_Parachute"));
 		}
@@ -97,22 +80,22 @@ namespace Battle_Royale.Tests
 		public void KeysStickJumpAndCameraDragMoveTheCharacter ()
 		{
 			Land ();
-			var a = Where (Me);
+			var a = Play.Where (Me);
 			Play.Do ("hold W 1", "wait 1");
-			var b = Where (Me);
+			var b = Play.Where (Me);
 			Assert.True (Vector3.Distance (a, b) > 2);
 			Play.Do ("hold D 1", "wait 1");
-			var c = Where (Me);
+			var c = Play.Where (Me);
 			Assert.InRange (Vector3.Dot ((b - a).normalized, (c - b).normalized), -0.3f, 0.3f);
 			Play.Do ("drag " + UI + "UIRotate 300 0", "hold W 1", "wait 1");
-			var d = Where (Me);
+			var d = Play.Where (Me);
 			Assert.True (Vector3.Dot ((b - a).normalized, (d - c).normalized) < 0.9f);
 			Play.Do ("drag " + UI + "UIStick 0 100", "wait 1");
-			Assert.True (Vector3.Distance (d, Where (Me)) > 0.1f);
+			Assert.True (Vector3.Distance (d, Play.Where (Me)) > 0.1f);
 			Play.Do ("key Space", "wait 0.2");
-			Assert.True (Where (Me).y > 0.3f);
+			Assert.True (Play.Where (Me).y > 0.3f);
 			Play.Do ("wait 3", "click " + Battle + "btnJumpBig", "wait 0.2");
-			Assert.True (Where (Me).y > 0.3f);
+			Assert.True (Play.Where (Me).y > 0.3f);
 		}
 
 		[Fact]
@@ -131,13 +114,13 @@ namespace Battle_Royale.Tests
 		{
 			Skip ();
 			Assert.DoesNotContain (UI + "UIMatch/btnMap [button]", Play.Screen);
-			Until (UI + "UIMatch/btnMap [button]", 80);
+			Play.Until (UI + "UIMatch/btnMap [button]", 80);
 			Play.Do ("click " + UI + "UIMatch/btnMap", "wait 1");
 			const string icon = UI + "UIMatch/UIMiniMap/ViewPort/Content/personIcon";
-			var a = Where (icon);
+			var a = Play.Where (icon);
 			Play.Do ("wait 5");
-			Assert.NotEqual (a, Where (icon));
-			Where (UI + "UIMatch/UIMiniMap/ViewPort/Content/battleRingIcon");
+			Assert.NotEqual (a, Play.Where (icon));
+			Play.Where (UI + "UIMatch/UIMiniMap/ViewPort/Content/battleRingIcon");
 		}
 
 		[Fact]
@@ -160,11 +143,11 @@ namespace Battle_Royale.Tests
 		{
 			Skip ();
 			int money = Boot.Data.Profile.money;
-			Until (Battle + "btnJumpBig [button]", 200);
+			Play.Until (Battle + "btnJumpBig [button]", 200);
 			float radius = Boot.Stager.ZRadius;
-			Until ("UIPlayer/imageHealth [fill]: 0.5", 200);
-			Assert.False (Boot.Stager.IsInZone (Where (Me)));
-			string screen = Until ("textTitle: YOU ARE DEAD!", 3);
+			Play.Until ("UIPlayer/imageHealth [fill]: 0.5", 200);
+			Assert.False (Boot.Stager.IsInZone (Play.Where (Me)));
+			string screen = Play.Until ("textTitle: YOU ARE DEAD!", 3);
 			Assert.True (Boot.Stager.ZRadius < radius);
 			int enemies = int.Parse (Regex.Match (screen, @"textTargets: (\d+)").Groups[1].Value);
 			int reward = Boot.Data.Game.placeReward[enemies];

@@ -17,11 +17,6 @@ namespace Battle_Royale.Tests
 				Assert.Equal ("", Play.Do ("click " + UI + p));
 		}
 
-		static bool Active (string path)
-		{
-			return Play.Do ("where " + path).EndsWith (" active\n");
-		}
-
 		static void Money (int money)
 		{
 			Assert.Contains ("UIMenuMoney/textMoney: " + money + "\n", Play.Screen);
@@ -54,18 +49,18 @@ namespace Battle_Royale.Tests
 			Play.Start ();
 			Click ("UIMain/btnSettings");
 			Assert.Contains (Set + "sliderSens [slider]: 0.8\n", Play.Screen);
-			Assert.True (Active (Set + "iconClassic") && Active (Set + "iconLQ"));
-			Assert.False (Active (Set + "iconNew") || Active (Set + "iconHQ"));
+			Assert.True (Play.Active (Set + "iconClassic") && Play.Active (Set + "iconLQ"));
+			Assert.False (Play.Active (Set + "iconNew") || Play.Active (Set + "iconHQ"));
 			Assert.Equal (640, UnityEngine.Screen.width);
 			Click ("UIMenuBack/btnBack", "UIMain/btnPlay", "UIMain/btnSkip");
 			Play.Do ("wait 3");
 			Click ("UIPause/btnPause");
 			Assert.Contains ("UIPause/pauseObj/sliderSens [slider]: 0.8\n", Play.Screen);
-			Assert.True (Active (UI + "UIPause/pauseObj/iconClassic") && Active (UI + "UIPause/pauseObj/iconLQ"));
+			Assert.True (Play.Active (UI + "UIPause/pauseObj/iconClassic") && Play.Active (UI + "UIPause/pauseObj/iconLQ"));
 			Click ("UIPause/pauseObj/btnHQ", "UIPause/pauseObj/btnNew");
 			Assert.Equal (1280, UnityEngine.Screen.width);
 			Assert.Equal (1000f, Boot.CamMain.Cam.farClipPlane);
-			Assert.True (Active (UI + "UIPause/pauseObj/iconNew") && Active (UI + "UIPause/pauseObj/iconHQ"));
+			Assert.True (Play.Active (UI + "UIPause/pauseObj/iconNew") && Play.Active (UI + "UIPause/pauseObj/iconHQ"));
 		}
 
 		[Fact]
@@ -82,7 +77,7 @@ namespace Battle_Royale.Tests
 				foreach (var (label, key) in new[] { ("labelSensitivity", "labelSensitivity"), ("btnClassic/labelClassic", "labelClassic"), ("btnLQ/labelLow", "low"), ("btnHQ/labelHigh", "high") })
 					Assert.Contains (Set + label + ": " + loc (key, i) + "\n", Play.Screen);
 				for (int a = 0; a < buttons.Length; a++)
-					Assert.Equal (a == i, Active (Set + "active" + a));
+					Assert.Equal (a == i, Play.Active (Set + "active" + a));
 			}
 			Click ("UIMenuBack/btnBack", "UIMain/btnShop");
 			Assert.Contains (Shop + "btnSkins/btnSkinsText: " + loc ("skin", 11) + "\n", Play.Screen);
@@ -99,7 +94,7 @@ namespace Battle_Royale.Tests
 			Click ("UIMain/btnShop", "UIShop/btnSkins", "UISkins/btnNext");
 			Assert.Contains (Skins + "textSkin: Hunter\n", Play.Screen);
 			Assert.Contains (Skins + "btnBuySkin/textPrice: 500\n", Play.Screen);
-			Assert.True (Active (Lobby + "Hunter"));
+			Assert.True (Play.Active (Lobby + "Hunter"));
 			Click ("UISkins/btnBuySkin");
 			Assert.Contains ("UIMessageConfirmBuy/title: BUY HUNTER SKIN?\n", Play.Screen);
 			Assert.Contains ("UIMessageConfirmBuy/priceText: 500\n", Play.Screen);
@@ -107,7 +102,7 @@ namespace Battle_Royale.Tests
 			Money (500);
 			Assert.Equal ("Hunter", Boot.Data.Profile.skin);
 			Click ("UIMenuBack/btnBack");
-			Assert.True (Boot.Data.Profile.HasSkin ("Hunter") && Active (Lobby + "Hunter"));
+			Assert.True (Boot.Data.Profile.HasSkin ("Hunter") && Play.Active (Lobby + "Hunter"));
 			Click ("UIMain/btnShop", "UIShop/btnSkins", "UISkins/btnNext", "UISkins/btnBuySkin");
 			Assert.Contains ("UIMessageBox/message: You need 3000 to buy Ranger skin\n", Play.Screen);
 			Click ("UIMessageBox/btnClose", "UISkins/btnPrev", "UISkins/btnPrev", "UISkins/btnPrev");
@@ -119,7 +114,7 @@ namespace Battle_Royale.Tests
 			Assert.Contains (Skins + "btnBuySkin/textBuySelect: SELECT\n", Play.Screen);
 			Click ("UISkins/btnBuySkin");
 			Assert.Equal ("Soldier", Boot.Data.Profile.skin);
-			Assert.True (Active (Lobby + "Soldier"));
+			Assert.True (Play.Active (Lobby + "Soldier"));
 			Money (500);
 		}
 
@@ -176,7 +171,7 @@ namespace Battle_Royale.Tests
 			Assert.Contains ("OnPurchaseFailed: FAIL. Product: 'skin_1'", Play.Log);
 			store.ProcessPurchase (new PurchaseEventArgs (new Product ("skin_1")));
 			Assert.Equal ("Criminal", Boot.Data.Profile.skin);
-			Assert.True (Active (Lobby + "Criminal"));
+			Assert.True (Play.Active (Lobby + "Criminal"));
 			Assert.Contains (Shop + "btnSkins", Play.Screen);
 		}
 

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +58,29 @@ namespace Battle_Royale.Tests
 			foreach (var line in lines)
 				output += global::Player.Execute (line);
 			return output;
+		}
+
+		/// <summary>Waits a second at a time, as a player does, until the screen shows the text; returns the screen.</summary>
+		public static string Until (string text, float seconds)
+		{
+			for (; seconds > 0 && !Screen.Contains (text); seconds--)
+				Do ("wait 1");
+			Assert.Contains (text, Screen);
+			return Screen;
+		}
+
+		/// <summary>The world position that the Player's `where` prints for an active object.</summary>
+		public static Vector3 Where (string path)
+		{
+			var m = Regex.Match (Do ("where " + path), @"\((\S+), (\S+), (\S+)\) active");
+			Assert.True (m.Success, path + " is not active");
+			Func<int, float> f = i => float.Parse (m.Groups [i].Value, CultureInfo.InvariantCulture);
+			return new Vector3 (f (1), f (2), f (3));
+		}
+
+		public static bool Active (string path)
+		{
+			return Do ("where " + path).EndsWith (" active\n");
 		}
 
 		public static string Screen { get { return global::Player.Screen (); } }
