@@ -140,6 +140,7 @@ namespace Battle_Royale {
             body = GetComponent<Rigidbody>();
             capsule = GetComponent<CapsuleCollider>();
             capsule.enabled = true;
+            contextCollider.enabled = true;
             capsule.isTrigger = false;
             body.mass = mass;
             body.drag = drag;

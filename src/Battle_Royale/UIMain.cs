@@ -33,7 +33,7 @@ namespace Battle_Royale
             profile = Boot.Data.Profile;
 
             inputNick.text = profile.nick;
-            inputNick.onValueChanged.AddListener((string val) => { profile.nick = val; profile.SaveRequest(); });
+            inputNick.onValueChanged.AddListener((string val) => { Boot.Data.SetNick(val); });
             localization = Boot.Localization;
            
         }

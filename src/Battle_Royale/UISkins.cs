@@ -134,7 +134,8 @@ namespace Battle_Royale
 
         public void SelectedSkin()
         {
-            skinData = skins[skins.IndexOf(data.Game.GetSkin(profile.skin))];
+            skinIndex = skins.IndexOf(data.Game.GetSkin(profile.skin));
+            skinData = skins[skinIndex];
             UpdateSkin();
         }
     }

@@ -76,6 +76,16 @@ namespace Battle_Royale.Tests
 				for (int i = 0; i < nodes.childCount; i++) if (XZ (c.transform.position, nodes.GetChild (i).position) < 7.5f) reached.Add (i);
 				return reached.Count >= 2;
 			}, 200);
+			// The last zone (just under 20) holds a waypoint to go to wherever it is centred.
+			var center = Play.Where ("Map_Battle/MapCenter");
+			var empty = new List<Vector2> ();
+			for (float x = -50; x <= 50; x += 2)
+				for (float z = -50; z <= 50; z += 2) {
+					if (x * x + z * z > Boot.Starter.zoneSpawn * Boot.Starter.zoneSpawn) continue;
+					Boot.Stager.photonView.RPC ("RpcZone", PhotonTargets.All, new Vector2 (center.x + x, center.z + z), 19.99f, 0f, 0f, 0f);
+					if (Boot.MapBattle.PointsInZone (Boot.Data.Game.botSystem.newTargetToZoneMinDist).Count == 0) empty.Add (new Vector2 (x, z));
+				}
+			Assert.Empty (empty);
 		}
 
 		[Fact]

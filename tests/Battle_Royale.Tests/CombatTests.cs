@@ -29,6 +29,11 @@ namespace Battle_Royale.Tests
 			Boot.Starter.addBots = bots > 0;
 			Boot.Starter.minBots = Boot.Starter.maxBots = bots;
 			Play.Do (menu.Select (m => "click " + UI + m).ToArray ());
+			Drop ();
+		}
+
+		static void Drop ()
+		{
 			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
 			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
@@ -187,6 +192,9 @@ namespace Battle_Royale.Tests
 		{
 			Land ();
 			WalkTo (-20, 2.9f, 0.3f);
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5", "click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
+			Drop ();	// the next match, left from inside a car
+			WalkTo (-20, 2.9f, 0.3f);
 			Has (UI + "UIIndicators/UIGetIn/btnGetIn [button]");
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
 			Has (Battle + "btnGetOut [button]");
@@ -199,6 +207,11 @@ namespace Battle_Royale.Tests
 			Assert.True (Play.Active (Me + "/CharSkin"));
 			Assert.InRange (Vector3.Distance (Play.Where (Car), Play.Where (Me)), 1.5f, 4f);
 			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
+			var car1 = EngineLoop.Find (Car.Replace ("Car0", "Car1")).transform;	// straight along x into the player at 16 m/s
+			car1.SetPositionAndRotation (Play.Where (Me) - new Vector3 (10, 0, 0), Quaternion.Euler (0, 90, 0));
+			car1.GetComponent<Rigidbody> ().velocity = new Vector3 (16, 0, 0);
+			Play.Do ("wait 1");
+			Assert.Matches (@"UIPlayer/imageHealth \[fill\]: 0\.[0-8]", Play.Screen);
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "wait 5");
 			Assert.False (Boot.Stager.IsInZone (Play.Where (Car)));
 			Assert.Matches (@"UIPlayer/imageHealth \[fill\]: 0\.[0-8]", Play.Screen);	// the car's health

@@ -116,6 +116,8 @@ namespace Battle_Royale.Tests
 			Assert.Equal ("Soldier", Boot.Data.Profile.skin);
 			Assert.True (Play.Active (Lobby + "Soldier"));
 			Money (500);
+			Click ("UIShop/btnSkins", "UISkins/btnPrev", "UIMenuBack/btnBack", "UIShop/btnSkins", "UISkins/btnNext");
+			Assert.Contains (Skins + "textSkin: Hunter\n", Play.Screen);	// browsing starts again at the selected skin
 		}
 
 		[Fact]

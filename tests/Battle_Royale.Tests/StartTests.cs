@@ -49,6 +49,7 @@ namespace Battle_Royale.Tests
 			var guid = Boot.Data.Profile.guid;
 			Boot.Data.SetMoney (1234);
 			Play.Do ("type " + Menu + "inputNick Rambo", "wait 0.5");
+			Assert.Equal ("Rambo", PhotonNetwork.playerName);	// the nick the match shows
 			Play.Start ();
 			Assert.Equal (guid, Boot.Data.Profile.guid);
 			Assert.Contains ("UIMenuMoney/textMoney: 1234", Play.Screen);

@@ -138,11 +138,12 @@ namespace UnityEngine
 
 		static bool Dynamic (Rigidbody rb) => rb != null && !rb.isKinematic;
 
-		static void Push (Body x, Vector3 delta, Vector3 n)
+		// Moves x out by delta; along n it keeps no less than the speed v0 (0: it stops against the other).
+		static void Push (Body x, Vector3 delta, Vector3 n, float v0 = 0)
 		{
 			x.rb.transform.position += delta;
 			x.center += delta;
-			float v = Vector3.Dot (x.rb.velocity, n);
+			float v = Vector3.Dot (x.rb.velocity, n) - v0;
 			if (v < 0) x.rb.velocity -= n * v;
 		}
 
@@ -187,8 +188,9 @@ namespace UnityEngine
 					n[axis] = side;
 					if (p > 0) {
 						float share = da && db ? b.rb.mass / (a.rb.mass + b.rb.mass) : 1f;	// two bodies part by their masses
-						if (da) Push (a, n * (p * share), n);
-						if (db) Push (b, -n * (p * (da ? 1f - share : 1f)), -n);
+						float common = da && db ? Vector3.Dot (a.rb.velocity, n) * (1f - share) + Vector3.Dot (b.rb.velocity, n) * share : 0f;	// and go on together along n at their momentum's speed
+						if (da) Push (a, n * (p * share), n, common);
+						if (db) Push (b, -n * (p * (da ? 1f - share : 1f)), -n, -common);
 					}
 					if (!Has (contacts, a.c, b.c)) {
 						Send (a.c, a.rb, "OnCollisionEnter", new Collision { collider = b.c });
