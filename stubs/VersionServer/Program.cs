@@ -39,6 +39,7 @@ public static class VersionServer
 				bool found = ctx.Request.HttpMethod == "GET" && ctx.Request.Url.AbsolutePath.TrimEnd ('/') == "/api/version/online";
 				byte[] body = Encoding.UTF8.GetBytes (found ? min : "not found");
 				ctx.Response.StatusCode = found ? 200 : 404;
+				ctx.Response.KeepAlive = false;	// no idle connection outlives a stopped server and answers a client's next request
 				ctx.Response.OutputStream.Write (body, 0, body.Length);
 				ctx.Response.Close ();
 			}

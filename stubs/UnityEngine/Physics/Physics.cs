@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		public const int AllLayers = -1;
 		static readonly Vector3 gravity = new Vector3 (0, -9.81f, 0);
+		const float rolling = 0.1f;	// friction of a body on static ground (as of tyres): a bumped car comes to rest, and a walking character cannot push it
 		static readonly List<RaycastHit> found = new List<RaycastHit> ();
 		static readonly RaycastHit[] one = new RaycastHit[1];
 
@@ -169,6 +170,7 @@ namespace UnityEngine
 			bodies.Sort ((a, b) => (a.rb == null).CompareTo (b.rb == null));
 			var nowContacts = new HashSet<(Collider, Collider)> ();
 			var nowTriggers = new HashSet<(Collider, Collider)> ();
+			var grounded = new HashSet<Rigidbody> ();
 			for (int i = 0; i < bodies.Count && bodies[i].rb != null; i++)
 				for (int j = i + 1; j < bodies.Count; j++) {
 					Body a = bodies[i], b = bodies[j];
@@ -186,6 +188,7 @@ namespace UnityEngine
 					nowContacts.Add (pair);
 					Vector3 n = Vector3.zero;
 					n[axis] = side;
+					if (da && b.rb == null && axis == 1 && side > 0) grounded.Add (a.rb);
 					if (p > 0) {
 						float share = da && db ? b.rb.mass / (a.rb.mass + b.rb.mass) : 1f;	// two bodies part by their masses
 						float common = da && db ? Vector3.Dot (a.rb.velocity, n) * (1f - share) + Vector3.Dot (b.rb.velocity, n) * share : 0f;	// and go on together along n at their momentum's speed
@@ -197,6 +200,10 @@ namespace UnityEngine
 						Send (b.c, b.rb, "OnCollisionEnter", new Collision { collider = a.c });
 					}
 				}
+			foreach (var rb in grounded) {
+				Vector3 v = rb.velocity, h = new Vector3 (v.x, 0, v.z);
+				if (h.magnitude > 0) rb.velocity = v - h * Mathf.Min (1f, rolling * -gravity.y * dt / h.magnitude);
+			}
 			var live = new HashSet<Collider> ();
 			foreach (var b in bodies) live.Add (b.c);
 			foreach (var pair in triggers)
