@@ -56,7 +56,7 @@ namespace Battle_Royale.Tests
 		public void ABotDropsAfterTheOutlineFliesToAWaypointLandsArmsAndWalksOn ()
 		{
 			Skip (1);
-			Until (() => Play.Screen.Contains (Battle + "btnParachute [button]"), 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			var bot = Bots.Single ();
 			var c = bot.Character;
 			Assert.True (c.Boarded);
@@ -92,7 +92,7 @@ namespace Battle_Royale.Tests
 		public void ABotSeesThePlayerAttacksAndKillsHim ()
 		{
 			Skip (1);
-			Until (() => Play.Screen.Contains (Battle + "btnParachute [button]"), 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
 			Until (() => Boot.NetGame.SelfPlayer.Character.Dropped, 5);
 			// The bot's waypoints next to where the player falls (it has not landed yet: it drops 10 s after the outline at the earliest).
@@ -107,7 +107,7 @@ namespace Battle_Royale.Tests
 		public void ABotThatLandsOnACarIsKickedAndTheLonePlayerWins ()
 		{
 			Skip (1);
-			Until (() => Play.Screen.Contains (Battle + "btnParachute [button]"), 120);
+			Play.Until (Battle + "btnParachute [button]", 120);
 			Play.Do ("wait 25", "click " + Battle + "btnParachute");
 			var bot = Bots.Single ();
 			var c = bot.Character;

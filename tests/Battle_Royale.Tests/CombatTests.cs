@@ -29,16 +29,7 @@ namespace Battle_Royale.Tests
 			Boot.Starter.addBots = bots > 0;
 			Boot.Starter.minBots = Boot.Starter.maxBots = bots;
 			Play.Do (menu.Select (m => "click " + UI + m).ToArray ());
-			Drop ();
-		}
-
-		static void Drop ()
-		{
-			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
-			Play.Until (Battle + "btnParachute [button]", 120);
-			Play.Do ("wait 25", "click " + Battle + "btnParachute");
-			Play.Until (Battle + "btnJumpBig [button]", 60);
-			Play.Do ("wait 2");
+			Play.Drop ();
 		}
 
 		// Turns the camera (and the character with it) by drags on the rotate area.
@@ -193,7 +184,7 @@ namespace Battle_Royale.Tests
 			Land ();
 			WalkTo (-20, 2.9f, 0.3f);
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5", "click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
-			Drop ();	// the next match, left from inside a car
+			Play.Drop ();	// the next match, left from inside a car
 			WalkTo (-20, 2.9f, 0.3f);
 			Has (UI + "UIIndicators/UIGetIn/btnGetIn [button]");
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
@@ -207,7 +198,7 @@ namespace Battle_Royale.Tests
 			Assert.True (Play.Active (Me + "/CharSkin"));
 			Assert.InRange (Vector3.Distance (Play.Where (Car), Play.Where (Me)), 1.5f, 4f);
 			Assert.Equal (Boot.CamChar, Boot.CurrentCam);
-			var car1 = EngineLoop.Find (Car.Replace ("Car0", "Car1")).transform;	// straight along x into the player at 16 m/s
+			var car1 = EngineLoop.Find ("Map_Battle/Cars/Car1").transform;	// straight along x into the player at 16 m/s
 			car1.SetPositionAndRotation (Play.Where (Me) - new Vector3 (10, 0, 0), Quaternion.Euler (0, 90, 0));
 			car1.GetComponent<Rigidbody> ().velocity = new Vector3 (16, 0, 0);
 			Play.Do ("wait 1");

@@ -9,22 +9,19 @@ namespace Battle_Royale.Tests
 	{
 		const string UI = "Boot/UIRoot/", Battle = UI + "UIBattle/", Me = "Boot/Character";
 
-		// Play, then Skip: the match starts at once (without bots, which could kill the player first).
-		static void Skip (bool bots = true)
+		// Play, then Skip: the match starts at once.
+		static void Skip ()
 		{
 			Play.Fresh ();
-			Boot.Starter.addBots = bots;
 			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
 		}
 
-		// Drops over the middle of the map, inside the zone.
+		// Drops over the middle of the map, inside the zone (without bots, which could kill the player first).
 		static void Land ()
 		{
-			Skip (false);
-			Play.Until (Battle + "btnParachute [button]", 120);
-			Play.Do ("wait 25", "click " + Battle + "btnParachute");
-			Play.Until (Battle + "btnJumpBig [button]", 60);
-			Play.Do ("wait 2");
+			Play.Fresh ();
+			Boot.Starter.addBots = false;
+			Play.Drop ();
 		}
 
 		[Fact]

@@ -60,6 +60,16 @@ namespace Battle_Royale.Tests
 			return output;
 		}
 
+		/// <summary>Play, Skip, then the parachute over the middle of the zone, until landed.</summary>
+		public static void Drop ()
+		{
+			Do ("click Boot/UIRoot/UIMain/btnPlay", "click Boot/UIRoot/UIMain/btnSkip", "wait 3");
+			Until ("Boot/UIRoot/UIBattle/btnParachute [button]", 120);
+			Do ("wait 25", "click Boot/UIRoot/UIBattle/btnParachute");
+			Until ("Boot/UIRoot/UIBattle/btnJumpBig [button]", 60);
+			Do ("wait 2");
+		}
+
 		/// <summary>Waits a second at a time, as a player does, until the screen shows the text; returns the screen.</summary>
 		public static string Until (string text, float seconds)
 		{
