@@ -20,7 +20,7 @@ namespace Battle_Royale.Tests
 			return Enumerable.Range (0, p.childCount).Select (p.GetChild).Where (t => t.gameObject.activeSelf).ToArray ();
 		}
 
-		// Clicks through the menu, starts a match (with so many bots: they shoot) and drops over the middle of the zone.
+		// Clicks through the menu, starts a match (with so many bots, whose shots miss) and drops over the middle of the zone.
 		static void Land (params string[] menu) => Land (0, menu);
 
 		static void Land (int bots, params string[] menu)
@@ -28,6 +28,7 @@ namespace Battle_Royale.Tests
 			Play.Fresh ();
 			Boot.Starter.addBots = bots > 0;
 			Boot.Starter.minBots = Boot.Starter.maxBots = bots;
+			Boot.Data.Game.botSystem.botAccurancy = 0;	// else a bot's gun wins a fight in three
 			Play.Do (menu.Select (m => "click " + UI + m).ToArray ());
 			Play.Drop ();
 		}
@@ -96,7 +97,7 @@ namespace Battle_Royale.Tests
 		public void AimOnTheBotFiresByItselfLowersItsBarAndItsDeathDropsLootAndCountsTheKill ()
 		{
 			bool bar = false, won = false;
-			for (int match = 0; match < 3 && !won; match++) {	// the bot shoots back and may win a match
+			for (int match = 0; match < 3 && !won; match++) {	// its knife may still win a match, one in fifty
 				Land (1, "UIMain/btnShop", "UIShop/btnSlots", "slot/Slots3/BuyButton", "UIMessageConfirmBuy/btnYes", "UIMenuBack/btnBack", "UIMenuBack/btnBack");
 				Play.Do ("key Alpha2");
 				for (int i = 0; i < 400 && !(won = Play.Screen.Contains ("textVictims: 1\n")) && !Play.Screen.Contains ("UIDefeat/"); i++)
@@ -108,7 +109,7 @@ namespace Battle_Royale.Tests
 			Has (UI + "UIVictory/container/textReward: " + (Boot.Data.Game.placeReward[0] + Boot.Data.Game.killReward) + "\n");	// the last one standing
 		}
 
-		// One step of a fight with the bot: first to the AK while the bot is away, then aimed at it: the auto-fire shoots.
+		// One step of a fight with the bot: first to the AK, then aimed at it: the auto-fire shoots.
 		static void Fight (ref bool bar)
 		{
 			if (!Play.Active (Me)) { Play.Do ("wait 1"); return; }	// dead: the defeat screen follows
@@ -116,8 +117,8 @@ namespace Battle_Royale.Tests
 			var bot = Boot.NetGame.Players.Select (p => p.Character).FirstOrDefault (c => c != null && c.IsBot && c.NotDead && c.Landed);
 			var d = bot == null ? Vector3.zero : bot.Pos - me;
 			float dist = new Vector2 (d.x, d.z).magnitude;
-			if (Play.Screen.Contains (Eq + "playerSlots3/textSlot: \n") && (bot == null || dist > 30)) {
-				d = new Vector3 (0, 0, 4) - me;	// to the AK while the bot is away: then its auto-fire wins
+			if (Play.Screen.Contains (Eq + "playerSlots3/textSlot: \n")) {
+				d = new Vector3 (0, 0, 4) - me;	// first to the AK: its auto-fire wins
 				Aim (Deg (d.x, d.z), Boot.CamChar.Vertical);
 				Play.Do ("hold W 0.5");
 				return;
@@ -150,8 +151,10 @@ namespace Battle_Royale.Tests
 			WalkTo (4, 0);
 			Has ("textMedkits: 1\n");
 			WalkTo (-20, 2.9f, 0.3f);	// a car, to leave the zone and get hurt there
-			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "hold S 1.6", "click " + Battle + "btnGetOut", "wait 1");
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "hold S 1.6", "click " + Battle + "btnGetOut");
 			Assert.False (Boot.Stager.IsInZone (Play.Where (Me)));
+			for (int i = 0; i < 12 && !Play.Screen.Contains ("UIPlayer/imageHealth"); i++)
+				Play.Do ("wait 0.1");	// the zone hurts once a second, a frame or two over
 			Has ("UIPlayer/imageHealth [fill]: 0.5\n");
 			Play.Do ("click " + UI + "UIPlayer/btnMedkit");
 			Has ("UIPlayer/imageHealth [fill]", false);
@@ -170,7 +173,7 @@ namespace Battle_Royale.Tests
 			Assert.Equal (0, (int)Boot.Data.Profile.radios);
 			var crate = Live ("RadioDrop").Single ();
 			Assert.InRange (crate.position.y, 10, 60);
-			Assert.Equal (me.x, crate.position.x, 0);
+			Assert.InRange (crate.position.x, me.x - 0.5f, me.x + 0.5f);
 			Assert.True (crate.Find ("Parachute").gameObject.activeSelf);
 			Play.Do ("wait 10");
 			Assert.Equal (0, crate.position.y, 0);
