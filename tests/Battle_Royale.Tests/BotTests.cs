@@ -18,7 +18,7 @@ namespace Battle_Royale.Tests
 		{
 			Play.Fresh ();
 			Boot.Starter.maxBots = maxBots;
-			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
+			Play.Skip ();
 		}
 
 		// Waits a second at a time until it holds.

@@ -153,8 +153,7 @@ namespace Battle_Royale.Tests
 			WalkTo (-20, 2.9f, 0.3f);	// a car, to leave the zone and get hurt there
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "hold W 16", "hold S 1.6", "click " + Battle + "btnGetOut");
 			Assert.False (Boot.Stager.IsInZone (Play.Where (Me)));
-			for (int i = 0; i < 12 && !Play.Screen.Contains ("UIPlayer/imageHealth"); i++)
-				Play.Do ("wait 0.1");	// the zone hurts once a second, a frame or two over
+			Play.Until ("UIPlayer/imageHealth", 1.2f, 0.1f);	// the zone hurts once a second, a frame or two over
 			Has ("UIPlayer/imageHealth [fill]: 0.5\n");
 			Play.Do ("click " + UI + "UIPlayer/btnMedkit");
 			Has ("UIPlayer/imageHealth [fill]", false);

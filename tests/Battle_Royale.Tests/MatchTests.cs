@@ -13,7 +13,7 @@ namespace Battle_Royale.Tests
 		static void Skip ()
 		{
 			Play.Fresh ();
-			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
+			Play.Skip ();
 		}
 
 		// Drops over the middle of the map, inside the zone (without bots, which could kill the player first).
@@ -167,7 +167,7 @@ namespace Battle_Royale.Tests
 			Assert.Contains (UI + "UIMain/offline/offlineText", Play.Screen);
 			Play.Do ("wait 3");
 			Assert.DoesNotContain ("offline", Play.Screen);
-			Play.Do ("click " + UI + "UIMain/btnPlay", "click " + UI + "UIMain/btnSkip", "wait 3");
+			Play.Skip ();
 			Assert.Contains ("textTargets: 0", Play.Screen);
 			Assert.Contains ("WAITING FOR PLAYERS 5", Play.Screen);
 			Assert.Single (Boot.NetGame.Players);

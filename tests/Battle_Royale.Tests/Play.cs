@@ -60,21 +60,27 @@ namespace Battle_Royale.Tests
 			return output;
 		}
 
-		/// <summary>Play, Skip, then the parachute over the middle of the zone, until landed.</summary>
-		public static void Drop ()
+		/// <summary>Play, then Skip: the match starts at once.</summary>
+		public static void Skip ()
 		{
 			Do ("click Boot/UIRoot/UIMain/btnPlay", "click Boot/UIRoot/UIMain/btnSkip", "wait 3");
+		}
+
+		/// <summary>Skip, then the parachute over the middle of the zone, until landed.</summary>
+		public static void Drop ()
+		{
+			Skip ();
 			Until ("Boot/UIRoot/UIBattle/btnParachute [button]", 120);
 			Do ("wait 25", "click Boot/UIRoot/UIBattle/btnParachute");
 			Until ("Boot/UIRoot/UIBattle/btnJumpBig [button]", 60);
 			Do ("wait 2");
 		}
 
-		/// <summary>Waits a second at a time, as a player does, until the screen shows the text; returns the screen.</summary>
-		public static string Until (string text, float seconds)
+		/// <summary>Waits a second (or a step) at a time, as a player does, until the screen shows the text; returns the screen.</summary>
+		public static string Until (string text, float seconds, float step = 1)
 		{
-			for (; seconds > 0 && !Screen.Contains (text); seconds--)
-				Do ("wait 1");
+			for (; seconds > 0 && !Screen.Contains (text); seconds -= step)
+				Do ("wait " + step.ToString (CultureInfo.InvariantCulture));
 			Assert.Contains (text, Screen);
 			return Screen;
 		}
