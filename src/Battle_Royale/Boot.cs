@@ -316,7 +316,7 @@ namespace Battle_Royale
 			DontDestroyOnLoad (this);
 			Assert.raiseExceptions = true;
 			Application.targetFrameRate = 60;
-			QualitySettings.vSyncCount = -1;
+			QualitySettings.vSyncCount = 0;
 			
 			PhotonNetwork.PrefabPool = Create<PhotonPrefabPool> ();
 
@@ -371,7 +371,7 @@ namespace Battle_Royale
 				localization.InitLang (Application.systemLanguage);
 			}
 
-			game.Go(starter.checkNewVersion);
+			game.Go(_starter.checkNewVersion);
 		}
 
 		private ObjLink GetObj (Type type, string name)
@@ -575,6 +575,7 @@ namespace Battle_Royale
 		private void LoadMapImpl (string name, Action<BaseMap> callback = null)
 		{
 			if (map != null && map.name == name) {
+				loadMapCallback = callback;
 				DoLoadMapCallback ();
 				return;
 			}

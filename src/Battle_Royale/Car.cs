@@ -99,6 +99,8 @@ namespace Battle_Royale
             uiGetIn.SetCar(null);
             uiGetIn.Despawn();
             uiGetIn = null;
+            uiCarInfo.Despawn();
+            uiCarInfo = null;
         }
 
         public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
@@ -192,7 +194,7 @@ namespace Battle_Royale
 
         public override void OnOwnershipTransfered(object[] viewAndPlayers)
         {
-            if (IsMine)
+            if (viewAndPlayers[0] as PhotonView == photonView && IsMine)
             {
                 NetSetSelfChar();
             }

@@ -118,6 +118,7 @@ namespace Battle_Royale
 			if (!dropped)
 			{
 				Boot.UIRoot.Battle.BtnParachute.OnClick -= BtnParachute_OnClick;
+				Boot.UIRoot.Battle.BtnParachute.OnDown -= BtnParachute_OnClick;
 				DoDrop();
 			}
 		}

@@ -62,7 +62,7 @@ namespace Battle_Royale {
         }
         public void OnDisconnectedFromPhoton() {
             Disconecct();
-            PhotonNetwork.ConnectUsingSettings(Application.version);
+            Boot.WaitTime(1f, () => PhotonNetwork.ConnectUsingSettings(Application.version));
         }
         public void OnJoinedLobby() {
             Debug.Log("Photon Joined Lobby");
@@ -289,7 +289,8 @@ namespace Battle_Royale {
 
         public void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) {
             Debug.Log("Photon Player Disconnected "+otherPlayer.NickName+" "+otherPlayer.ID);
-            Player deleted = Get(otherPlayer.ID);
+            Player deleted;
+            if(!byId.TryGetValue(otherPlayer.ID, out deleted)) return;
             if(deleted.Character != null && enemies.Contains(deleted.Character)) {
                 enemies.Remove(deleted.Character);
                 UpdateTargets();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Battle_Royale
@@ -108,7 +109,7 @@ namespace Battle_Royale
         public SettingVar(string name, float value)
         {
             Name = name;
-            def = value.ToString();
+            def = value.ToString(CultureInfo.InvariantCulture);
             val = PlayerPrefs.GetString(Name, def);
         }
 
@@ -132,7 +133,7 @@ namespace Battle_Royale
             get
             {
                 float r = 0;
-                if (float.TryParse(val, out r)) return r;
+                if (float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out r)) return r;
                 else return 0;
             }
         }
@@ -168,7 +169,7 @@ namespace Battle_Royale
 
         public void SetFloat(float _val)
         {
-            val = _val.ToString();
+            val = _val.ToString(CultureInfo.InvariantCulture);
             PlayerPrefs.SetString(Name, val);
             OnChanged();
         }

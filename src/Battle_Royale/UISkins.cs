@@ -95,7 +95,7 @@ namespace Battle_Royale
             buyText = locBtnBuySkin;
             selectText = locBtnSelectSkin;
 
-            textBuySelect.text = selectText;
+            textBuySelect.text = profile.HasSkin(skinData.name) ? selectText : buyText;
         }
 
         void UpdateSkin()

@@ -36,7 +36,7 @@ namespace Battle_Royale
             Boot.Game.TryBuy(_data.Game.slotPrices[i], base.name, () => {
                 _profile.AddSlot(i);
                 _profile.SaveRequest();
-                Slots[i - _data.Game.defaultSlots.Count].Unlock();
+                Slots[i].Unlock();
             });
         }
 

@@ -31,9 +31,9 @@ namespace Battle_Royale
 
         protected override void OnDespawn() { ResetFov(); }
 
-        public void ResetFov() { cam.fieldOfView = defaultFov; }
+        public void ResetFov() { cam.fieldOfView = fovToSmooth = defaultFov; }
 
-        public void SetFov(float value) { cam.fieldOfView = value; }
+        public void SetFov(float value) { cam.fieldOfView = fovToSmooth = value; }
 
         public void ResetFovSmoothly(float speed) {
             fovToSmooth = defaultFov;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -140,6 +141,13 @@ namespace Battle_Royale.Tests
 		{
 			Skip ();
 			int money = Boot.Data.Profile.money;
+			Play.Until (UI + "UIMatch/btnMap [button]", 80, 0.5f);	// the launch
+			Play.Do ("wait " + (Boot.Stager.Heli.AutoDropTime + 1).ToString (CultureInfo.InvariantCulture));
+			Assert.Equal ("", Play.Do ("press " + Battle + "btnParachute", "wait 1.5"));	// a second after the auto-drop, before the fall
+			var fall = Play.Where (Me);
+			Play.Do ("wait 1");
+			var moved = Play.Where (Me) - fall;
+			Assert.True (new Vector2 (moved.x, moved.z).magnitude < 5);	// not back up to the helicopter
 			Play.Until (Battle + "btnJumpBig [button]", 200);
 			float radius = Boot.Stager.ZRadius;
 			Play.Until ("UIPlayer/imageHealth [fill]: 0.5", 200);
@@ -167,6 +175,10 @@ namespace Battle_Royale.Tests
 			Assert.Contains (UI + "UIMain/offline/offlineText", Play.Screen);
 			Play.Do ("wait 3");
 			Assert.DoesNotContain ("offline", Play.Screen);
+			int flushes = Regex.Matches (Play.Log, "UnityAnalytics: FlushEvents").Count;
+			PhotonNetwork.SimulateConnectionLoss ();	// in the menu, whose map stays: its load callback runs again
+			Play.Do ("wait 2");
+			Assert.Equal (flushes + 1, Regex.Matches (Play.Log, "UnityAnalytics: FlushEvents").Count);
 			Play.Skip ();
 			Assert.Contains ("textTargets: 0", Play.Screen);
 			Assert.Contains ("WAITING FOR PLAYERS 5", Play.Screen);

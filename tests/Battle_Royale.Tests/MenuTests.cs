@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -41,8 +43,13 @@ namespace Battle_Royale.Tests
 		[Fact]
 		public void SettingsAreKeptAcrossRestartsAndQualitySetsResolutionAndFarClip ()
 		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo ("de-DE");	// a device with comma decimals and dot group separators
 			Play.Fresh ();
-			Click ("UIMain/btnSettings", "UISettings/btnClassic", "UISettings/btnLQ");
+			Click ("UIMain/btnSettings");
+			CultureInfo.CurrentCulture = culture;
+			Assert.Contains (Set + "sliderSens [slider]: 0.5\n", Play.Screen);	// the default
+			Click ("UISettings/btnClassic", "UISettings/btnLQ");
 			Play.Do ("drag " + Set + "sliderSens 60 0");
 			Assert.Equal (640, UnityEngine.Screen.width);
 			Assert.Equal (300f, Boot.CamMain.Cam.farClipPlane);
@@ -124,6 +131,7 @@ namespace Battle_Royale.Tests
 		public void ABoughtSlotIsUnlockedAndKeptForTheNextMatch ()
 		{
 			Play.Fresh ();
+			Boot.Data.Game.defaultSlots = new List<int> { 0, 1 };	// slots that every profile has
 			Click ("UIMain/btnShop", "UIShop/btnSlots", "slot/Slots2/BuyButton");
 			Assert.Contains ("UIMessageConfirmBuy/priceText: 300\n", Play.Screen);
 			Click ("UIMessageConfirmBuy/btnYes");
