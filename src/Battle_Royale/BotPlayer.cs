@@ -149,6 +149,7 @@ namespace Battle_Royale
                     _target = Boot.MapBattle.PointsInZone(Boot.Data.Game.botSystem.newTargetToZoneMinDist).RandomElement();
                     _agent.SetDestination(_target.position);
                     _agent.isStopped = false;
+                    _agent.stoppingDistance = 0f;
                     break;
                 case BotState.Attack:
                     _agent.SetDestination(_target.position);
@@ -244,7 +245,7 @@ namespace Battle_Royale
         }
         private void UpdateGoToNodeState()
         {
-            if (Utils.PlaneDistCloser(character.transform.position, _target.position, _agent.stoppingDistance + 1f))
+            if (Utils.PlaneDistCloser(character.transform.position, _target.position, 1f))
             {
                 SetState(BotState.GoToNode);
             }
@@ -298,7 +299,7 @@ namespace Battle_Royale
             if(_lobbyChangeTartgetWait > 0)
             {
                 _lobbyChangeTartgetWait -= Time.deltaTime;
-                if (_target == null) return;
+                if (_target != null) return;
             }
 
             var tryToStopWaypoint = Random.value;
@@ -419,7 +420,7 @@ namespace Battle_Royale
         {
             Vector3 dirToTarget = _target.position - _position;
 
-            dirToTarget.y = _position.y;
+            dirToTarget.y = 0f;
 
             return Quaternion.LookRotation(dirToTarget, Vector3.up);
         }

@@ -46,7 +46,7 @@ public class CharAudio : MonoBehaviour {
     
     public void PlayFootStepAudio() {
       if (stepSounds == null) { return; }
-      var index = Random.Range(1, stepSounds.Count);
+      var index = Random.Range(0, stepSounds.Count);
       audioSource.clip = stepSounds[index];
       audioSource.PlayOneShot(audioSource.clip);
     }

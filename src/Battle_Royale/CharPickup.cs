@@ -20,6 +20,7 @@ public class CharPickup : BaseObj {
     uiEquipment = null;
     weapons = null;
     character = null;
+    items.Clear();
     itemsChanged = false;
     inited = false;
   }

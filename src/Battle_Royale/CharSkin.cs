@@ -31,6 +31,7 @@ public class CharSkin : BaseObj {
   
   void DisposeSkin() {
     if (skin == null) { return; }
+    leftHand = null;
     rightHand = null;
     animator = null;
     Boot.Despawn(view);

@@ -95,6 +95,7 @@ public class CharWeapon : BaseObj {
         }
       }
       if (character.NotBot) {
+        Boot.UIRoot.Battle.BtnZoom.onValueChanged.RemoveAllListeners();
         Boot.UIRoot.Battle.BtnZoom.onValueChanged.AddListener((val) => {
           if (val) {
             Boot.CamMain.SetFovSmoothly(30f, 10f);
@@ -160,9 +161,6 @@ public class CharWeapon : BaseObj {
     character.Skin.SetHeadHorizontal(-bodyAnim);
     character.Skin.SetHeadVertical(-headAnim);
     character.Skin.SetWeapon(weaponAnim);
-
-    charAudio.InitWeapon(data.View.shotSound,data.View.reloadSound,data.View. switchSound,data.View. noAmmoSound);
-    charAudio.PlaySwicthWeaponAudio();
   }
 
   public void ReselectSlot() {
@@ -192,6 +190,8 @@ public class CharWeapon : BaseObj {
     data = weapons.GetWeapon(weaponName);
     SpawnNewView(data);
     SetWeaponAnim();
+    charAudio.InitWeapon(data.View.shotSound,data.View.reloadSound,data.View. switchSound,data.View. noAmmoSound);
+    charAudio.PlaySwicthWeaponAudio();
   }
 
   private void SpawnNewView(WeaponData data) {
@@ -202,6 +202,7 @@ public class CharWeapon : BaseObj {
     if (data.mode != WeaponMode.Melee) {
       gunFlash = view.transform.Find("GunFlash").GetComponent<ParticleSystem>();
     }
+    else { gunFlash = null; }
   }
 
   public int AddAmmo(SlotType slot, int ammo) {

@@ -226,7 +226,7 @@ namespace Battle_Royale {
             
             inited = true;
 
-            Boot.Get<UIGameLog>().ClearChat();
+            if (IsMine) Boot.Get<UIGameLog>().ClearChat();
             Boot.Get<UIGameLog>().ShowChat(true);
 
             Skin.View.GetComponent<CharAudio>().Init(StepSounds, JumpSound, GroundSound);

@@ -42,7 +42,7 @@ namespace Battle_Royale.Tests
 		[Fact]
 		public void BotsJoinWithTheirNamesAndWalkTheLobbyWaypoints ()
 		{
-			Skip ();
+			Skip (1);	// one: bots that wait at the same corner push each other out of it
 			Until (() => Bots.Count > 0, 25);
 			var bot = Bots[0];
 			Assert.Contains (bot.PlayerName, Boot.Data.Game.botSystem.Names);
@@ -97,10 +97,12 @@ namespace Battle_Royale.Tests
 			Until (() => Boot.NetGame.SelfPlayer.Character.Dropped, 5);
 			// The bot's waypoints next to where the player falls (it has not landed yet: it drops 10 s after the outline at the earliest).
 			Assert.False (Bots.Single ().Character.Landed);
-			MoveWaypoints (Boot.NetGame.SelfPlayer.Character.transform.position + new Vector3 (5, 0, 0));
+			var node = Boot.NetGame.SelfPlayer.Character.transform.position + new Vector3 (8, 0, 0);	// inside its awareness, outside its shooting distance
+			MoveWaypoints (node);
 			var name = Bots.Single ().PlayerName;
 			Until (() => Play.Screen.Contains ("textTitle: PLAYER " + name + " KILLED YOU!"), 150);
 			Assert.Contains ("textPlace: #2", Play.Screen);
+			Until (() => XZ (Bots.Single ().Character.transform.position, node) < 1, 20);	// after closing in to shoot, back to its node
 		}
 
 		[Fact]

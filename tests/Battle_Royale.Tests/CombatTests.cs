@@ -70,6 +70,7 @@ namespace Battle_Royale.Tests
 			Aim (180, Boot.CamChar.Vertical);
 			Play.Do ("hold LeftControl 1", "wait 1");
 			Has (UI + "UIIndicators/UICarInfo/imageHealth [fill]: 0.93\n");
+			Assert.Equal ("knife_shot", EngineLoop.Find (Me + "/CharSkin/Skin_Soldier/WeaponAudioSources").GetComponent<AudioSource> ().clip.name);	// a finished swing plays no switch sound
 			Play.Do ("key Alpha2", "wait 0.1");
 			Assert.True (Play.Active (knife + "iconSelected"));
 			Play.Do ("wait 0.5");
@@ -178,6 +179,13 @@ namespace Battle_Royale.Tests
 			Assert.Equal (0, crate.position.y, 0);
 			Assert.False (crate.Find ("Parachute").gameObject.activeSelf);
 			Has ("textMedkits: 2\n");
+			// Left while standing on the crate (its M4 is for a locked slot); in the next match the crate is picked again.
+			Play.Do ("click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
+			Play.Do ("click " + UI + "UIMain/btnShop", "click " + UI + "UIShop/btnBuyRadio", "click " + UI + "UIRadio/btnYes", "click " + UI + "UIMessageConfirmBuy/btnYes", "click " + UI + "UIMenuBack/btnBack");
+			Play.Drop ();
+			Play.Do ("click " + Battle + "btnRadio", "wait 13");
+			Assert.Same (crate, Live ("RadioDrop").Single ());
+			Has ("textMedkits: 2\n");
 		}
 
 		[Fact]
@@ -187,6 +195,7 @@ namespace Battle_Royale.Tests
 			WalkTo (-20, 2.9f, 0.3f);
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5", "click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
 			Play.Drop ();	// the next match, left from inside a car
+			EngineLoop.Find (Car).GetComponent<PhotonView> ().ownerId = 2;	// another player's: getting in requests it
 			WalkTo (-20, 2.9f, 0.3f);
 			Has (UI + "UIIndicators/UIGetIn/btnGetIn [button]");
 			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
@@ -196,6 +205,7 @@ namespace Battle_Royale.Tests
 			var at = Play.Where (Car);
 			Play.Do ("hold W 3", "hold S 1");
 			Assert.True (Vector3.Distance (at, Play.Where (Car)) > 20);
+			Assert.Single (Boot.MapBattle.Cars.OfType<Battle_Royale.Car> (), c => c.HasChar);
 			Play.Do ("click " + Battle + "btnGetOut", "wait 0.5");
 			Assert.True (Play.Active (Me + "/CharSkin"));
 			Assert.InRange (Vector3.Distance (Play.Where (Car), Play.Where (Me)), 1.5f, 4f);
