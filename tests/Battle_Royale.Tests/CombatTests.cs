@@ -33,6 +33,9 @@ namespace Battle_Royale.Tests
 			Play.Drop ();
 		}
 
+		// Pause, Quit, Yes: back to the menu.
+		static void Leave () => Play.Do ("click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
+
 		// Turns the camera (and the character with it) by drags on the rotate area.
 		static void Aim (float yaw, float pitch)
 		{
@@ -180,7 +183,7 @@ namespace Battle_Royale.Tests
 			Assert.False (crate.Find ("Parachute").gameObject.activeSelf);
 			Has ("textMedkits: 2\n");
 			// Left while standing on the crate (its M4 is for a locked slot); in the next match the crate is picked again.
-			Play.Do ("click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
+			Leave ();
 			Play.Do ("click " + UI + "UIMain/btnShop", "click " + UI + "UIShop/btnBuyRadio", "click " + UI + "UIRadio/btnYes", "click " + UI + "UIMessageConfirmBuy/btnYes", "click " + UI + "UIMenuBack/btnBack");
 			Play.Drop ();
 			Play.Do ("click " + Battle + "btnRadio", "wait 13");
@@ -193,7 +196,8 @@ namespace Battle_Royale.Tests
 		{
 			Land ();
 			WalkTo (-20, 2.9f, 0.3f);
-			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5", "click " + UI + "UIPause/btnPause", "click " + UI + "UIPause/pauseObj/btnQuit", "click " + UI + "UIMessageBox/btnYes", "wait 2");
+			Play.Do ("click " + UI + "UIIndicators/UIGetIn/btnGetIn", "wait 0.5");
+			Leave ();
 			Play.Drop ();	// the next match, left from inside a car
 			EngineLoop.Find (Car).GetComponent<PhotonView> ().ownerId = 2;	// another player's: getting in requests it
 			WalkTo (-20, 2.9f, 0.3f);
