@@ -31,12 +31,9 @@ namespace Battle_Royale
         public static readonly int Animation_int = Animator.StringToHash("Animation_int");
         public static readonly int Static_b = Animator.StringToHash("Static_b");
 
-        /// <summary>
-        /// Callers use the field names, but each hashed value comes from the string argument alone.
-        /// </summary>
-        public static readonly int Body_Horivontal_f = Animator.StringToHash("Body_Horizontal_f");
+        public static readonly int Body_Horizontal_f = Animator.StringToHash("Body_Horizontal_f");
         public static readonly int Body_Vertical_f = Animator.StringToHash("Body_Vertical_f");
-        public static readonly int Head_Horivontal_f = Animator.StringToHash("Head_Horizontal_f");
+        public static readonly int Head_Horizontal_f = Animator.StringToHash("Head_Horizontal_f");
         public static readonly int Head_Vertical_f = Animator.StringToHash("Head_Vertical_f");
 
         public static readonly int Lobby_action = Animator.StringToHash("Lobby_action");

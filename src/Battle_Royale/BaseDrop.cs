@@ -58,16 +58,16 @@ namespace Battle_Royale
             for (int i = 0; i < count; ++i)
             {
                 ItemType type = (ItemType)raw[i * 3];
-                int countV = raw[i * 3 + 1];
-                int idxV = raw[i * 3 + 2];
+                int amount = raw[i * 3 + 1];
+                int weaponIndex = raw[i * 3 + 2];
 
                 switch (type)
                 {
                     case ItemType.Weapon:
-                        if (idxV >= 0) empty = false;
+                        if (weaponIndex >= 0) empty = false;
                         break;
                     case ItemType.Medkit:
-                        if (countV > 0) empty = false;
+                        if (amount > 0) empty = false;
                         break;
                     default:
                         throw new Exception("Unsupported Item Type " + type);
@@ -106,18 +106,18 @@ namespace Battle_Royale
 
         private void OnTriggerEnter(Collider other)
         {
-            Character player = other.GetComponent<Character>();
-            if (player == null) return;
+            Character character = other.GetComponent<Character>();
+            if (character == null) return;
 
-            player.Pickup.StepOnWorldItem(this);
+            character.Pickup.StepOnWorldItem(this);
         }
 
         private void OnTriggerExit(Collider other)
         {
-            Character player = other.GetComponent<Character>();
-            if (player == null) return;
+            Character character = other.GetComponent<Character>();
+            if (character == null) return;
 
-            player.Pickup.StepOutWorldItem(this);
+            character.Pickup.StepOutWorldItem(this);
         }
 
         #endregion

@@ -32,7 +32,7 @@ namespace Battle_Royale
         private bool _fire;
 
         private float _targetsRefreshTimer;
-        private float _lobbyChangeTartgetWait;
+        private float _lobbyChangeTargetWait;
 
         public override bool IsSelf
         {
@@ -170,7 +170,7 @@ namespace Battle_Royale
             }
             else if (_state == BotState.Heli)
             {
-                UpdataHeliState();
+                UpdateHeliState();
             }
             else if (_state == BotState.HeliDropped)
             {
@@ -229,7 +229,7 @@ namespace Battle_Royale
                 }
             }
         }
-        private void UpdataHeliState()
+        private void UpdateHeliState()
         {
             _heli = Boot.Stager.Heli;
             if (_heli != null && _heli.CanParachute && !_readyToLaunch && Boot.Stager.Stage == BattleStage.Battle) 
@@ -260,7 +260,7 @@ namespace Battle_Royale
 
             _agent.SetDestination(_target.position);
 
-            if (_targetData.Type == TargetType.Char)
+            if (_targetData.Type == TargetType.Character)
             {
                 _agent.stoppingDistance = IsMelee ? 1.5f : _config.shootingCharMinDistance;
             }
@@ -296,16 +296,16 @@ namespace Battle_Royale
 
         private void SetLobbyWaypointTarget()
         {
-            if(_lobbyChangeTartgetWait > 0)
+            if(_lobbyChangeTargetWait > 0)
             {
-                _lobbyChangeTartgetWait -= Time.deltaTime;
+                _lobbyChangeTargetWait -= Time.deltaTime;
                 if (_target != null) return;
             }
 
             var tryToStopWaypoint = Random.value;
             if (tryToStopWaypoint > 0.15f)
             {
-                _lobbyChangeTartgetWait = Random.Range(0.5f, 2f);
+                _lobbyChangeTargetWait = Random.Range(0.5f, 2f);
                 return;
             }
             else
@@ -403,7 +403,7 @@ namespace Battle_Royale
             Debug.DrawRay(_position + character.transform.forward, targetPoint, Color.red);
 
             RaycastHit hit;
-            if (Physics.Raycast(_position + character.transform.forward + Vector3.up, targetPoint + Vector3.up, out hit, viewDist, (int)_config.layersToShoot))
+            if (Physics.Raycast(_position + character.transform.forward + Vector3.up, targetPoint + Vector3.up, out hit, viewDist, _config.layersToShoot))
             {
                 return hit.collider.name == enemy.name;
             }

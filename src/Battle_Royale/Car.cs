@@ -231,7 +231,7 @@ namespace Battle_Royale
             if (target == null)
                 return;
 
-            if (target.Type != TargetType.Char)
+            if (target.Type != TargetType.Character)
                 return;
 
             double timeout = 0;

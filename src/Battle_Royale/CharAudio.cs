@@ -66,7 +66,7 @@ public class CharAudio : MonoBehaviour {
       weaponAudioSource.PlayOneShot(weaponAudioSource.clip);
     }
 
-    public void PlaySwicthWeaponAudio() {
+    public void PlaySwitchWeaponAudio() {
       weaponAudioSource.clip = switchSound;
       weaponAudioSource.PlayOneShot(weaponAudioSource.clip);
     }

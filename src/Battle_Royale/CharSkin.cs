@@ -68,9 +68,9 @@ public class CharSkin : BaseObj {
     reload = val;
   }
 
-  public void SetBodyHorizontal(float val) {  animator.SetFloat(AnimHash.Body_Horivontal_f, val); }
+  public void SetBodyHorizontal(float val) {  animator.SetFloat(AnimHash.Body_Horizontal_f, val); }
   public void SetBodyVertical(float val) {  animator.SetFloat(AnimHash.Body_Vertical_f, val); }
-  public void SetHeadHorizontal(float val) {  animator.SetFloat(AnimHash.Head_Horivontal_f, val); }
+  public void SetHeadHorizontal(float val) {  animator.SetFloat(AnimHash.Head_Horizontal_f, val); }
   public void SetHeadVertical(float val) {  animator.SetFloat(AnimHash.Head_Vertical_f, val); }
 
   public void SetFire(bool val, bool auto) { 

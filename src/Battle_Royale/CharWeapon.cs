@@ -191,7 +191,7 @@ public class CharWeapon : BaseObj {
     SpawnNewView(data);
     SetWeaponAnim();
     charAudio.InitWeapon(data.View.shotSound,data.View.reloadSound,data.View. switchSound,data.View. noAmmoSound);
-    charAudio.PlaySwicthWeaponAudio();
+    charAudio.PlaySwitchWeaponAudio();
   }
 
   private void SpawnNewView(WeaponData data) {
@@ -244,7 +244,7 @@ public class CharWeapon : BaseObj {
     }
     character.Skin.ChangeWeapon();
     charAudio.InitWeapon(data.View.shotSound, data.View.reloadSound, data.View.switchSound, data.View.noAmmoSound);
-    charAudio.PlaySwicthWeaponAudio();
+    charAudio.PlaySwitchWeaponAudio();
   }
 
   public void UpdateWeapon() {
@@ -355,7 +355,7 @@ public class CharWeapon : BaseObj {
   private void UpdateRays() {
     camVector = camSlot.forward * camMaxDist;
     camPoint = camSlot.position + camVector;
-    int hitsCount = Physics.RaycastNonAlloc(camSlot.position + camSlot.forward * camSlotBias, camVector, hits, camMaxDist, -1, QueryTriggerInteraction.Ignore);
+    int hitsCount = Physics.RaycastNonAlloc(camSlot.position + camSlot.forward * camSlotBias, camVector, hits, camMaxDist, Physics.AllLayers, QueryTriggerInteraction.Ignore);
     if (hitsCount > 0) {
       Utils.SortHitsByDistance(hits, hitsCount);
       for (int i = 0; i < hitsCount; i++) {
@@ -412,7 +412,7 @@ public class CharWeapon : BaseObj {
           Vector3 pos = Random.insideUnitCircle * weapons.dispersionRadius * data.dispersion;
           pos.z = weapons.dispersionDistance;
           Vector3 shot_line = rot * pos.normalized;
-          int hitsCount = Physics.RaycastNonAlloc(character.Skin.RightHand.position, shot_line, hits, data.maxRange, -1, QueryTriggerInteraction.Ignore);
+          int hitsCount = Physics.RaycastNonAlloc(character.Skin.RightHand.position, shot_line, hits, data.maxRange, Physics.AllLayers, QueryTriggerInteraction.Ignore);
           if (hitsCount > 0) {
             Utils.SortHitsByDistance(hits, hitsCount);
             for (int k = 0; k < hitsCount; k++) {
@@ -433,7 +433,7 @@ public class CharWeapon : BaseObj {
       else {
         for (int i = 0; i < data.shotNum; i++) {
           if (character.PlayerBot.HittingTarget()) {
-            int hitsCount = Physics.RaycastNonAlloc(character.Skin.RightHand.position, character.PlayerBot.TargetDir(), hits, data.maxRange, -1, QueryTriggerInteraction.Ignore);
+            int hitsCount = Physics.RaycastNonAlloc(character.Skin.RightHand.position, character.PlayerBot.TargetDir(), hits, data.maxRange, Physics.AllLayers, QueryTriggerInteraction.Ignore);
             Utils.SortHitsByDistance(hits, hitsCount);
             for (int k = 0; k < hitsCount; k++) {
               var hit = hits[k];
@@ -463,12 +463,12 @@ public class CharWeapon : BaseObj {
     float halfPlaneDepth = planeDepth / 2f;
     Vector3 startPos = basePos + axis * height / 2f;
     float angleHalf = angle / 2f;
-    float anglerHalfInRad = Mathf.Deg2Rad * angleHalf;
+    float angleHalfInRad = Mathf.Deg2Rad * angleHalf;
     for (int i = 1, maxPlanes = Mathf.FloorToInt(depth / planeStep); i <= maxPlanes ; i++) {
       var distance = planeStep * i; // distance of current plane from the base
-      var halfWidth = distance * Mathf.Tan(anglerHalfInRad); // half width of the plane
+      var halfWidth = distance * Mathf.Tan(angleHalfInRad); // half width of the plane
       var center = startPos + dir * distance; // center of the plane
-      var colliderCount = Physics.OverlapBoxNonAlloc(center, new Vector3(halfWidth, halfHeight, halfPlaneDepth), meleeColliders, rot, -1, QueryTriggerInteraction.Ignore);
+      var colliderCount = Physics.OverlapBoxNonAlloc(center, new Vector3(halfWidth, halfHeight, halfPlaneDepth), meleeColliders, rot, Physics.AllLayers, QueryTriggerInteraction.Ignore);
       for (int k = 0; k < colliderCount; k++) {
         var target = Utils.FindTarget(character.ViewId, meleeColliders[k]);
         if (target == null) { continue; }

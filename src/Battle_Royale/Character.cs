@@ -102,7 +102,6 @@ namespace Battle_Royale {
 
         public BotPlayer PlayerBot => player as BotPlayer;
 
-        private BotPlayer _cachedPlayerAsBot;
 
         public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info) {
             if (Boot.NetGame.IsOfflineBotGame) {
@@ -420,8 +419,7 @@ namespace Battle_Royale {
                 return;
             }
 
-            var p = (player as PlayerSelf);
-            p.IncreaseKills();
+            (player as PlayerSelf).IncreaseKills();
         }
 
         public void TakeDamage(IAttacker attacker, int damage) {

@@ -56,7 +56,6 @@ namespace Battle_Royale
 	public enum TargetType
 	{
 		Character,
-		Char = Character,
 		Car
 	}
 

@@ -52,15 +52,15 @@ namespace Battle_Royale {
 		}
 		
 		private void OnTriggerEnter(Collider other) {
-			Character ch = other.GetComponent<Character>();
-			if(ch == null) { return; }
-			ch.Pickup.StepOnWorldItem(this);
+			Character character = other.GetComponent<Character>();
+			if(character == null) { return; }
+			character.Pickup.StepOnWorldItem(this);
 		}
 		
 		private void OnTriggerExit(Collider other) {
-			Character ch = other.GetComponent<Character>();
-			if(ch == null) { return; }
-			ch.Pickup.StepOutWorldItem(this);
+			Character character = other.GetComponent<Character>();
+			if(character == null) { return; }
+			character.Pickup.StepOutWorldItem(this);
 		}
 
         public int OwnerId { get { return photonView.ownerId;} }

@@ -15,14 +15,14 @@ namespace Battle_Royale
 		protected override void OnPhotonDespawn()
 		{
 			base.OnPhotonDespawn();
-			parachute.gameObject.SetActive(false);
+			parachute.SetActive(false);
 			dropping = -1;
 		}
 
 		protected override void OnPhotonSpawn()
 		{
 			base.OnPhotonSpawn();
-			parachute.gameObject.SetActive(false);
+			parachute.SetActive(false);
 			dropping = -1;
 		}
 
@@ -34,7 +34,7 @@ namespace Battle_Royale
 		[PunRPC]
 		public void RpcRadioDrop(Vector3 dropPos)
 		{
-			parachute.gameObject.SetActive(true);
+			parachute.SetActive(true);
 			transform.position = dropPos + Vector3.up * dropHeight;
 			dropping = dropHeight / dropSpeed;
 		}
@@ -44,7 +44,7 @@ namespace Battle_Royale
 			if (dropping < 0) return;
 			transform.Translate(0, -dropSpeed * Time.deltaTime, 0);
 			dropping -= Time.deltaTime;
-			if (dropping < 0) parachute.gameObject.SetActive(false);
+			if (dropping < 0) parachute.SetActive(false);
 		}
 	}
 }
