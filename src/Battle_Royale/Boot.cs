@@ -67,8 +67,6 @@ namespace Battle_Royale
 		private string loadMapName;
 		private Action<BaseMap> loadMapCallback;
 
-		private static Action ci;
-
 		public static T Get<T> (string name = null) where T : BaseObj
 		{
 			return Instance.GetImpl<T> (name);
@@ -231,7 +229,7 @@ namespace Battle_Royale
 		}
 
 		public static StageController Stager { get; private set; }
-		public static void SetStager (StageController val) { Stager = val == null ? null : val; }
+		public static void SetStager (StageController val) { Stager = val; }
 
 		public static CameraOrbit CurrentCam { get; private set; }
 
@@ -525,7 +523,7 @@ namespace Battle_Royale
 				g.transform.SetParent (parent != null ? parent : transform, false);
 				link = g.AddComponent<T> ();
 			}
-			obj.link = link as BaseObj;
+			obj.link = link;
 			link.Spawn (null);
 			return link;
 		}

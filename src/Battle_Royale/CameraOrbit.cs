@@ -87,12 +87,10 @@ namespace Battle_Royale
 
             transform.SetPositionAndRotation(Vector3.zero, Quaternion.identity);
 
-            GameObject pvt = new GameObject("Pivot");
-            pivot = pvt.transform;
+            pivot = new GameObject("Pivot").transform;
             pivot.SetParent(transform, false);
 
-            GameObject clot = new GameObject("CamSlot");
-            camSlot = clot.transform;
+            camSlot = new GameObject("CamSlot").transform;
             camSlot.SetParent(pivot, false);
 
             overlaps = new Collider[32];

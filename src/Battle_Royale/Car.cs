@@ -34,7 +34,6 @@ namespace Battle_Royale
         private Dictionary<int, double> timeouts = new Dictionary<int, double>();
 
         public event CarHandler OnStateChanged = a => { };
-        private static CarHandler ck;
 
         public Transform UIPos
         {
@@ -175,12 +174,11 @@ namespace Battle_Royale
             else
             {
                 var view = Utils.FindView(charViewId);
-                Character cc = view.GetComponent<Character>();
-                character = cc;
+                character = view.GetComponent<Character>();
 
-                if (cc.IsMine)
+                if (character.IsMine)
                 {
-                    cc.OnGetInCar(this);
+                    character.OnGetInCar(this);
 
                     if (IsMeInCar)
                     {

@@ -81,8 +81,7 @@ namespace Battle_Royale
 			http.SendGet("version/online", string.Empty, string.Empty,
 				delegate(DownloadHandler dh)
 				{
-					var str = dh.text;
-					if (IsVersionAllowed(str))
+					if (IsVersionAllowed(dh.text))
 					{
 						analytics.Init();
 						analytics.AddService(Boot.Create<UnityAnalyticsService>());

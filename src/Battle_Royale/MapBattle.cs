@@ -45,13 +45,13 @@ namespace Battle_Royale {
         }
         // Dist = distance from the safe zone border
         public List<Transform> PointsInZone(float dist) {
-            List<Transform> outer = new List<Transform>();
+            List<Transform> inZone = new List<Transform>();
             _botWaypoints.ForEach(p => {
                 Vector2 xz = new Vector2(p.position.x, p.position.z);
                 if (Boot.Stager.ZRadius - Vector2.Distance(xz, Boot.Stager.ZCenter) 
-                    > dist) outer.Add(p);
+                    > dist) inZone.Add(p);
             });
-            return outer;
+            return inZone;
         }
         
         public Transform XZClosestPoint(Vector3 pos) {

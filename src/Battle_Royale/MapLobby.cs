@@ -38,7 +38,7 @@ namespace Battle_Royale
 			_am_skin.SetBool ("InGame", false);
 			_am_skin.SetInteger (NameIntLobbyObjectAnimator, _random);
 			_lb_object.SetMain_Person (skin.View);
-			_lb_object.GetComponent<LobbyObjectEventController> ().Init ();
+			_lb_object.Init ();
 		}
 
 		protected override void OnUnload() {

@@ -10,8 +10,8 @@ namespace Battle_Royale {
     public class NetGame : BaseObj, IPunCallbacks {
 
         PlayerSelf selfPlayer;
-        private bool doReward_flag = false;
-        Coroutine borCoroutine;
+        private bool rewarded = false;
+        Coroutine addBotsCoroutine;
         private bool _isOfflineBotGame = false;
 
         private List<Player> players = new List<Player>();
@@ -61,7 +61,7 @@ namespace Battle_Royale {
             Debug.LogError("Photon Connection Failed " + cause);
         }
         public void OnDisconnectedFromPhoton() {
-            Disconecct();
+            Disconnect();
             Boot.WaitTime(1f, () => PhotonNetwork.ConnectUsingSettings(Application.version));
         }
         public void OnJoinedLobby() {
@@ -123,11 +123,11 @@ namespace Battle_Royale {
         }
         public void StartAddBots() {
             _isOfflineBotGame = true;
-            borCoroutine = StartCoroutine(AddBots());
+            addBotsCoroutine = StartCoroutine(AddBots());
         }
         public void StopAddBots() {
             _isOfflineBotGame = false;
-            if(borCoroutine!=null) StopCoroutine(borCoroutine);
+            if(addBotsCoroutine!=null) StopCoroutine(addBotsCoroutine);
         }
 
         IEnumerator AddBots() {
@@ -158,7 +158,7 @@ namespace Battle_Royale {
                     var playerSelf = Boot.Get<PlayerSelf>();
                     players.Add(playerSelf);
                     byId.Add(character.OwnerId, playerSelf);
-                    selfPlayer = playerSelf as PlayerSelf;
+                    selfPlayer = playerSelf;
                     playerSelf.SetChar(character);
                     Boot.WaitFrames(10, delegate {
                         Boot.Get<UIBlack>().Deactivate();
@@ -198,7 +198,7 @@ namespace Battle_Royale {
         }
 
         public void DoReward(int killer) {
-            if(doReward_flag) return;
+            if(rewarded) return;
             int targets = Targets;
             int index = targets >= Boot.Data.Game.placeReward.Count ? Boot.Data.Game.placeReward.Count - 1 : targets;
             int money = Boot.Data.Game.placeReward[index];
@@ -207,7 +207,7 @@ namespace Battle_Royale {
 
             if(selfPlayer.Character.NotDead) {
                 Boot.UIRoot.Victory.Show(money);
-                doReward_flag = true;
+                rewarded = true;
             }
             else {
                 string killerName = string.Empty;
@@ -251,10 +251,10 @@ namespace Battle_Royale {
 
         public void Leave() {
             Debug.Log("Leaving Room");
-            doReward_flag = false;
+            rewarded = false;
             if(Boot.Stager != null) {
                 Boot.Stager.DeInitHeli();
-                Boot.Stager.StopBotCorutine();
+                Boot.Stager.StopBotCoroutine();
             }
             
             foreach (var player in otherPlayers) player.Despawn();
@@ -268,12 +268,12 @@ namespace Battle_Royale {
             enemies.Clear();
         }
         
-        public void Disconecct() {
+        public void Disconnect() {
             Debug.LogWarning("Disconnect");
-            doReward_flag = false;
+            rewarded = false;
             if(Boot.Stager != null) {
                 Boot.Stager.DeInitHeli();
-                Boot.Stager.StopBotCorutine();
+                Boot.Stager.StopBotCoroutine();
             }
             Boot.UIRoot.SetOffline(true);
 

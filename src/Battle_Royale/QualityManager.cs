@@ -27,7 +27,7 @@ namespace Battle_Royale
 		public void UpdateQuality()
 		{
 			int quality = Settings.Inst.Quality.Int;
-			_currentQ = quality == 2 ? HQ : quality == 1 ? MQ : LQ;
+			_currentQ = quality == (int)Settings.QualityType.High ? HQ : quality == (int)Settings.QualityType.Medium ? MQ : LQ;
 			Screen.SetResolution(_sourceResolution.width / _currentQ.ResolutionDivider, _sourceResolution.height / _currentQ.ResolutionDivider, true);
 			Boot.CamMain.Cam.farClipPlane = _currentQ.ViewDistance;
 		}

@@ -114,7 +114,7 @@ namespace Battle_Royale
 			UpdateStage();
 		}
 
-		void CheckBotPlayersClarity()
+		void DespawnBotPlayers()
 		{
 			var allBotPlayers = FindObjectsOfType<BotPlayer>();
 			foreach (var b in allBotPlayers)
@@ -140,7 +140,7 @@ namespace Battle_Royale
 
 					if (PhotonNetwork.playerList.Length < Boot.Starter.minPlayers)
 					{
-						CheckBotPlayersClarity();
+						DespawnBotPlayers();
 
 						if (Boot.Starter.addBots)
 						{
@@ -251,7 +251,7 @@ namespace Battle_Royale
 			}
 		}
 
-		public void StopBotCorutine()
+		public void StopBotCoroutine()
 		{
 			if (coroutine != null) StopCoroutine(coroutine);
 			if (checkConnection != null) StopCoroutine(checkConnection);

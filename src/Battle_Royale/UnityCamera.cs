@@ -10,7 +10,7 @@ namespace Battle_Royale
         [SerializeField] 
         private float[] layerDistances;
 
-        public float FielOfView { get { return cam.fieldOfView; } }
+        public float FieldOfView { get { return cam.fieldOfView; } }
 
         public Camera Cam { get { return cam; } }
 

@@ -50,7 +50,7 @@ namespace Battle_Royale
 		}
 
 		// Character.ViewId adds botFakeViewIdOffset for bots; their PhotonView has the id without it.
-		public static PhotonView FindView(int viewId) { int o = Boot.Data.Game.botSystem.botFakeViewIdOffset; return PhotonView.Find(viewId >= o ? viewId - o : viewId); }
+		public static PhotonView FindView(int viewId) { int offset = Boot.Data.Game.botSystem.botFakeViewIdOffset; return PhotonView.Find(viewId >= offset ? viewId - offset : viewId); }
 
 		//find for collider owner 
 		public static ITarget FindTarget(int ignoreViewId, Collider collider)
