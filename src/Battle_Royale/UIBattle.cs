@@ -52,10 +52,10 @@ namespace Battle_Royale
         {
             rectTransform = transform as RectTransform;
 
-            btnJump.OnDown            += (ButtonAdvanced ButtonAdvanced) => { jump = true; };
-            btnReload.OnDown          += (ButtonAdvanced ButtonAdvanced) => { reload = true; };
-            btnJumpBig.OnDown         += (ButtonAdvanced ButtonAdvanced) => { jump = true; };
-            btnGetOut.OnDown          += (ButtonAdvanced ButtonAdvanced) => { Boot.NetGame.SelfPlayer.Character.InputGetOut(); };
+            btnJump.OnDown            += (ButtonAdvanced button) => { jump = true; };
+            btnReload.OnDown          += (ButtonAdvanced button) => { reload = true; };
+            btnJumpBig.OnDown         += (ButtonAdvanced button) => { jump = true; };
+            btnGetOut.OnDown          += (ButtonAdvanced button) => { Boot.NetGame.SelfPlayer.Character.InputGetOut(); };
 
             controllerVar = Settings.Inst.Controller;
             controllerVar.OnChanged += () => { UpdateState(); };

@@ -15,7 +15,7 @@ namespace Battle_Royale
         }
         private void Start()
         {
-            btn.OnClick += (ButtonAdvanced ButtonAdvanced) => { 
+            btn.OnClick += (ButtonAdvanced button) => { 
                 Boot.Get<UIShop>().GetComponent<Purchaser>().BuyProductID(productId); };
         }
 

@@ -24,7 +24,7 @@ namespace Battle_Royale
 
         public void Init()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)SlotType.Count; ++i)
             {
                 playerSlots[i].Init((SlotType)i);
                 playerSlots[i].OnClick  += (SlotType type) => { clickedPlayerSlot = type; };
@@ -39,7 +39,7 @@ namespace Battle_Royale
 
         public void UpdateLockedSlots()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)SlotType.Count; ++i)
                 playerSlots[i].SetLocked(Boot.Data.Profile.LackSlot(i));
         }
 
@@ -65,7 +65,7 @@ namespace Battle_Royale
 
         public void HideAllPickupSlots()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)SlotType.Count; ++i)
                 pickupSlots[i].gameObject.SetActive(false);
         }
 

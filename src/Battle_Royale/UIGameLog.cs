@@ -15,9 +15,9 @@ namespace Battle_Royale
 
         protected override void OnSpawn()
         {
-            btnChat.OnClick += (ButtonAdvanced ButtonAdvanced) => {
+            btnChat.OnClick += (ButtonAdvanced button) => {
                 chatPrefab.SetActive(!chatPrefab.activeSelf); };
-            btnSend.OnClick += (ButtonAdvanced ButtonAdvanced) => { Boot.NetGame.SelfPlayer.Character.SendChatMessage(inputChat.text); inputChat.text = string.Empty; };
+            btnSend.OnClick += (ButtonAdvanced button) => { Boot.NetGame.SelfPlayer.Character.SendChatMessage(inputChat.text); inputChat.text = string.Empty; };
         }
 
         public void InitLocalization(string locBtnSend)

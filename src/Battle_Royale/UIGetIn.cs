@@ -11,7 +11,7 @@ namespace Battle_Royale
 
         protected override void OnSpawn()
         {
-            btnGetIn.OnDown += (ButtonAdvanced ButtonAdvanced) => { Boot.NetGame.SelfPlayer.Character.InputGetIn(car); };
+            btnGetIn.OnDown += (ButtonAdvanced button) => { Boot.NetGame.SelfPlayer.Character.InputGetIn(car); };
             Deactivate();
         }
         protected override void OnDespawn()

@@ -18,8 +18,8 @@ namespace Battle_Royale
 
             localization = Boot.Localization;
 
-            btnEn.OnClick += (ButtonAdvanced ButtonAdvanced) =>SwitchLanguage(SystemLanguage.English);
-            btnRu.OnClick += (ButtonAdvanced ButtonAdvanced) => SwitchLanguage(SystemLanguage.Russian);
+            btnEn.OnClick += (ButtonAdvanced button) =>SwitchLanguage(SystemLanguage.English);
+            btnRu.OnClick += (ButtonAdvanced button) => SwitchLanguage(SystemLanguage.Russian);
         }
 
         public void SwitchLanguage(SystemLanguage langCode)

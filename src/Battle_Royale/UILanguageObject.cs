@@ -12,7 +12,7 @@ namespace Battle_Royale
         private void Awake()
         {
             btn = GetComponent<ButtonAdvanced>();
-            btn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(); };
+            btn.OnClick += (ButtonAdvanced button) => { SwitchLanguage(); };
         }
 
         public void SwitchLanguage()

@@ -26,7 +26,7 @@ namespace Battle_Royale
         {
             miniMap = Boot.Create<UIMiniMap>(transform);
             miniMap.SetEnabled(false);
-            btnMap.OnDown += (ButtonAdvanced ButtonAdvanced) => 
+            btnMap.OnDown += (ButtonAdvanced button) => 
             {
                 map = true;
                 miniMap.SetEnabled(!miniMap.gameObject.activeSelf);

@@ -94,12 +94,12 @@ namespace Battle_Royale
 			sliderSens.value = sensitivityVar.Float;
 			sliderSens.onValueChanged.AddListener((val) => { sensitivityVar.SetFloat(Mathf.Clamp01(val)); });
 
-			btnNew.OnClick += (ButtonAdvanced) => { controllerVar.SetInt((int)Settings.ControllerType.Advanced); UpdateState(); };
-			btnClassic.OnClick += (ButtonAdvanced) => { controllerVar.SetInt((int)Settings.ControllerType.Classic); UpdateState(); };
+			btnNew.OnClick += (ButtonAdvanced button) => { controllerVar.SetInt((int)Settings.ControllerType.Advanced); UpdateState(); };
+			btnClassic.OnClick += (ButtonAdvanced button) => { controllerVar.SetInt((int)Settings.ControllerType.Classic); UpdateState(); };
 
-			btnLQ.OnClick += (ButtonAdvanced) => { UpdateQuality((int)Settings.QualityType.Low); };
-			btnMQ.OnClick += (ButtonAdvanced) => { UpdateQuality((int)Settings.QualityType.Medium); };
-			btnHQ.OnClick += (ButtonAdvanced) => { UpdateQuality((int)Settings.QualityType.High); };
+			btnLQ.OnClick += (ButtonAdvanced button) => { UpdateQuality((int)Settings.QualityType.Low); };
+			btnMQ.OnClick += (ButtonAdvanced button) => { UpdateQuality((int)Settings.QualityType.Medium); };
+			btnHQ.OnClick += (ButtonAdvanced button) => { UpdateQuality((int)Settings.QualityType.High); };
 		}
 		protected void UpdateQuality(int value)
 		{

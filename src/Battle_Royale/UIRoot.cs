@@ -154,16 +154,16 @@ namespace Battle_Royale
 			shop.BtnSlots.OnClick += OnBtnSlots;
 
             //buy radio
-            shop.BtnBuyRadio.OnClick += (ButtonAdvanced ButtonAdvanced) => { SetMenuRadio(); };
+            shop.BtnBuyRadio.OnClick += (ButtonAdvanced button) => { SetMenuRadio(); };
 
-            radioShop.BtnNo.OnClick += (ButtonAdvanced ButtonAdvanced) => { SetMenuShop(); };
+            radioShop.BtnNo.OnClick += (ButtonAdvanced button) => { SetMenuShop(); };
 
-            radioShop.BtnYes.OnClick += (ButtonAdvanced ButtonAdvanced) => 
+            radioShop.BtnYes.OnClick += (ButtonAdvanced button) => 
             { 
                 Boot.Game.TryBuyRadio();
             };
 
-            battle.BtnRadio.OnClick += (ButtonAdvanced ButtonAdvanced) => { Boot.Game.RadioSpawn(); };
+            battle.BtnRadio.OnClick += (ButtonAdvanced button) => { Boot.Game.RadioSpawn(); };
             
             menuBack.BtnBack.OnClick += OnBtnBack;
 
@@ -238,7 +238,7 @@ namespace Battle_Royale
 
 			UpdateState();
         }
-		public void SetMenuSlosts()
+		public void SetMenuSlots()
 		{
 			mainState = MainState.Menu;
 			menuState = MenuState.Slots;
@@ -367,7 +367,7 @@ namespace Battle_Royale
 
 		void OnBtnSlots(ButtonAdvanced btn)
 		{
-			SetMenuSlosts();
+			SetMenuSlots();
 		}
 
 		void OnBtnShop(ButtonAdvanced btn)

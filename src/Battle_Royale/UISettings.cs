@@ -27,18 +27,18 @@ namespace Battle_Royale
 
             localization = Boot.Localization;
 
-            btnEn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.English); };
-            btnRu.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Russian); };
-            btnSp.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.SpanishUA); };
-            btnSpLat.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.SpanishLAT); };
-            btnPt.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseEU); };
-            btnPtBr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseBR); };
-            btnFr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.French); };
-            btnDe.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.German); };
-            btnJa.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Japanese); };
-            btnKr.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.Korean); };
-            btnCn.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.ChineseCN); };
-            btnCnt.OnClick += (ButtonAdvanced ButtonAdvanced) => { SwitchLanguage(Localization.PseudoLanguage.ChineseTW); };
+            btnEn.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.English); };
+            btnRu.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.Russian); };
+            btnSp.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.SpanishUA); };
+            btnSpLat.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.SpanishLAT); };
+            btnPt.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseEU); };
+            btnPtBr.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.PortugueseBR); };
+            btnFr.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.French); };
+            btnDe.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.German); };
+            btnJa.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.Japanese); };
+            btnKr.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.Korean); };
+            btnCn.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.ChineseCN); };
+            btnCnt.OnClick += (ButtonAdvanced button) => { SwitchLanguage(Localization.PseudoLanguage.ChineseTW); };
         }
 
 
@@ -55,28 +55,28 @@ namespace Battle_Royale
 
             });
             
-            btnNew.OnClick += (ButtonAdvanced ButtonAdvanced) => {
-                controllerVar.SetInt(1);
+            btnNew.OnClick += (ButtonAdvanced button) => {
+                controllerVar.SetInt((int)Settings.ControllerType.Advanced);
                 UpdateState();
             };
-            btnClassic.OnClick += (ButtonAdvanced ButtonAdvanced) => {
-                controllerVar.SetInt(0);
+            btnClassic.OnClick += (ButtonAdvanced button) => {
+                controllerVar.SetInt((int)Settings.ControllerType.Classic);
                 UpdateState();
             };
 
-            btnLQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnLQ.OnClick += (ButtonAdvanced button) =>
             {
-                UpdateQuality(0);
+                UpdateQuality((int)Settings.QualityType.Low);
             };
 
-            btnMQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnMQ.OnClick += (ButtonAdvanced button) =>
             {
-                UpdateQuality(1);
+                UpdateQuality((int)Settings.QualityType.Medium);
             };
 
-            btnHQ.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnHQ.OnClick += (ButtonAdvanced button) =>
             {
-                UpdateQuality(2);
+                UpdateQuality((int)Settings.QualityType.High);
             };
         }
 

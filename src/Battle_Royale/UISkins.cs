@@ -52,19 +52,19 @@ namespace Battle_Royale
             skinData = skins[skinIndex];
             UpdateSkin();
 
-            btnPrev.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnPrev.OnClick += (ButtonAdvanced button) =>
             {
                 skinIndex = skinIndex > 0 ? skinIndex - 1 : skins.Count - 1;
                 skinData = skins[skinIndex];
                 UpdateSkin();
             };
-            btnNext.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnNext.OnClick += (ButtonAdvanced button) =>
             {
                 skinIndex = skinIndex < skins.Count - 1 ? skinIndex + 1 : 0;
                 skinData = skins[skinIndex];
                 UpdateSkin();
             };
-            btnBuySkin.OnClick += (ButtonAdvanced ButtonAdvanced) =>
+            btnBuySkin.OnClick += (ButtonAdvanced button) =>
             {
                 if (profile.HasSkin(skinData.name))
                 {

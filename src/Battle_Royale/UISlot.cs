@@ -26,7 +26,7 @@ namespace Battle_Royale
         public void Init(SlotType _type)
         {
             type = _type;
-            btnSlot.OnClick += (ButtonAdvanced ButtonAdvanced) => { OnClick(type); };
+            btnSlot.OnClick += (ButtonAdvanced button) => { OnClick(type); };
         }
 
         public void SetLocked(bool val)

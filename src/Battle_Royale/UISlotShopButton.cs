@@ -14,13 +14,13 @@ namespace Battle_Royale
         {
             if (price > 0)
             {
-                LockLayer.gameObject.SetActive(true);
+                LockLayer.SetActive(true);
                 PriceText.text = price.ToString();
             }
             else
             if (LockLayer != null)
             {
-                LockLayer.gameObject.SetActive(false);
+                LockLayer.SetActive(false);
             }
 
             BuyButton.OnClick += (ButtonAdvanced btn) => { buyCallback(idx); };
